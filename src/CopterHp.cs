@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>
+/// Adds nothing to TowersHp.
+/// </summary>
+public class CopterHp : TowersHp {
+
+
+}

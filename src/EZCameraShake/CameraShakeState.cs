@@ -1,0 +1,13 @@
+namespace EZCameraShake
+{
+    /// <summary>
+    /// Lifecycle phases of a single camera shake.
+    /// </summary>
+    public enum CameraShakeState
+    {
+        FadingIn,
+        FadingOut,
+        Sustained,
+        Inactive
+    }
+}
