@@ -1,16 +1,16 @@
 using UnityEngine;
 
 /// <summary>
-/// Routes the player on launch: only a stored "tutEnd" of exactly "yes" opens MainMenu; a missing
+/// Routes the player on launch: only a stored "TutorialEnd" of exactly "yes" opens MainMenu; a missing
 /// key or any other value opens MainMenuTut.
 /// </summary>
 public class HubData : MonoBehaviour
 {
     void Start()
     {
-        if (PlayerPrefs.HasKey("tutEnd"))
+        if (PlayerPrefs.HasKey("TutorialEnd"))
         {
-            if (PlayerPrefs.GetString("tutEnd") == "yes")
+            if (PlayerPrefs.GetString("TutorialEnd") == "yes")
             {
                 Application.LoadLevel("MainMenu");
             }

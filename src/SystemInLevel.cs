@@ -1,8 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
-using ControlFreak2;
 using UnityEngine.SceneManagement;
-using UnityStandardAssets.ImageEffects;
 
 /// <summary>
 /// The sizes 7 and 4 are only defaults. Arrays serialized in the Inspector replace them.

@@ -1,0 +1,40 @@
+using System.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+
+/// <summary>ManagerTut and the objects it indexes: the message panel (text at 0/0), hands 0..8, the
+/// nine blocks under parentBlock, the next button and the scroll views it locks.</summary>
+public static class Tutorial
+{
+    public static ManagerTut Menu(Transform canvas, ScrollRect map, ScrollRect pan1, ScrollRect pan3)
+    {
+        ManagerTut tut = Create(canvas);
+        tut.map = map;
+        tut.pan1 = pan1;
+        tut.pan3 = pan3;
+        tut.pause = Build.Ui("PauseStub", canvas, false);
+        return tut;
+    }
+
+    static ManagerTut Create(Transform canvas)
+    {
+        GameObject holder = Build.Go("ManagerTut");
+        ManagerTut tut = holder.AddComponent<ManagerTut>();
+        tut.panelTutSms = Build.Anim("PanelTutSms", canvas, false);
+        tut.panelTutSms.tag = "Panel";
+        Build.Label("Text", Build.Ui("Window", tut.panelTutSms.transform).transform);
+        Transform hands = Build.Ui("Hands", canvas).transform;
+        GameObject block = Build.Ui("ParentBlock", canvas, false);
+        tut.hands = new ManagerTut.Hand
+        {
+            hand = Enumerable.Range(0, 9).Select(i => Build.Img("Hand" + i, hands, false).gameObject).ToArray(),
+            parentBlock = block,
+            countTower = new byte[9]
+        };
+        for (int i = 0; i < 9; i++) Build.Img("Block" + i, block.transform);
+        tut.nextBtn = Build.Btn("NextBtn", canvas, false).Click(tut, "NextTut").gameObject;
+        tut.blueTriangle = Build.Img("BlueTriangle", canvas, false).gameObject;
+        tut.tutBlock = Build.Img("TutBlock", canvas, false).gameObject;
+        return tut;
+    }
+}
