@@ -126,6 +126,7 @@ public static class Host
             if (anim != null)
             {
                 List<string> on = anim.Bools.Where(p => p.Value).Select(p => p.Key).ToList();
+                on.AddRange(anim.triggers.Distinct().Select(t => t + "!"));
                 if (on.Count > 0) text.AppendLine($"panel {PathOf(go.transform)}: {string.Join(" ", on)}");
             }
             if (go.tag == "Panel") text.AppendLine("open " + PathOf(go.transform));

@@ -38,8 +38,8 @@ public static class Menu
         Transform top = Build.Ui("Top", canvas).transform;
         menu.txtCoins = Build.Label("Coins", top);
         menu.txtGems = Build.Label("Gems", top);
-        Build.Btn("BtnCoins", top).Click(menu, "BtnCoinsGems", 1);
-        Build.Btn("BtnGems", top).Click(menu, "BtnCoinsGems", 0);
+        Build.Btn("BtnCoins", top).Click(menu, "BtnCoinsGems", 0);
+        Build.Btn("BtnGems", top).Click(menu, "BtnCoinsGems", 1);
         Build.Btn("BtnAdsCoins", top).Click(menu, "Ads", 0);
         Build.Btn("BtnAdsWheel", top).Click(menu, "Ads", 3);
 
@@ -96,8 +96,8 @@ public static class Menu
 
         // ---- shop
         Transform shop = menu.panelsRightMenu[2].transform;
-        Build.Btn("ShopGems", shop).Click(menu, "ChoseShop", 0);
-        Build.Btn("ShopCoins", shop).Click(menu, "ChoseShop", 1);
+        Build.Btn("ShopCoins", shop).Click(menu, "ChoseShop", 0);
+        Build.Btn("ShopGems", shop).Click(menu, "ChoseShop", 1);
         Build.Btn("ShopBoost", shop).Click(menu, "ChoseShop", 2);
         menu.panelGems = Build.Anim("PanelGems", canvas);
         menu.quantityGems = GemPacks;
@@ -121,7 +121,7 @@ public static class Menu
         Build.Img("Icon", buyCoinBody);
         Build.Label("Message", buyCoinBody);
         Build.Label("Amount", Build.Ui("Price", buyCoinBody).transform);
-        Build.Label("OneGem", buyCoin, "One gem is enough");
+        Build.Label("OneGem", buyCoin, "One gem is enough").gameObject.SetActive(false);
         Build.Btn("BtnBuyMissing", buyCoin).Click(menu, "BtnChoseGemsForCoins");
         menu.panelBuyGem = Build.Anim("PanelBuyGem", canvas);
         Transform buyGemBody = Build.Ui("Body", Build.Ui("Window", menu.panelBuyGem.transform).transform).transform;

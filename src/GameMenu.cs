@@ -1512,6 +1512,7 @@ public class GameMenu : MonoBehaviour
         if (coxt > gemsVal || wasBtn) return;
         wasBtn = true;
         gemsVal -= coxt;
+        SaveCoinsGems();
         AudioManager.instance.Play("Coin");
         if (boost == 0)
         {

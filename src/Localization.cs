@@ -48,6 +48,7 @@ public class Localization : MonoBehaviour
         WWW www = new WWW(path);
         while (!www.isDone) { }
         json = www.text;
+        lang = JsonUtility.FromJson<Lang>(json);
     }
 
     /// <summary>

@@ -149,7 +149,12 @@ namespace UnityEngine
     public static class JsonUtility
     {
         static readonly JsonSerializerOptions options = new JsonSerializerOptions { IncludeFields = true };
-        public static T FromJson<T>(string json) => JsonSerializer.Deserialize<T>(json, options);
+        public static T FromJson<T>(string json)
+        {
+            if (string.IsNullOrWhiteSpace(json)) throw new ArgumentException("JSON parse error: The document is empty.");
+            try { return JsonSerializer.Deserialize<T>(json, options); }
+            catch (JsonException e) { throw new ArgumentException("JSON parse error: " + e.Message); }
+        }
         public static string ToJson(object obj) => JsonSerializer.Serialize(obj, obj.GetType(), options);
     }
 
