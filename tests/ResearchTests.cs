@@ -28,7 +28,9 @@ public class ResearchTests : IDisposable
     /// <summary>The program started again on the same data folder, with the server.</summary>
     void Restart()
     {
-        Restart();
+        Play.Restart();
+        Settings.StudioServer = server.Address;
+        Play.Wait(1f);
     }
 
     void OpenSet(string set)
