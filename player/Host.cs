@@ -80,7 +80,7 @@ public static class Host
         return go.GetComponent<EventTrigger>() != null;
     }
 
-    /// <summary>A tap: the pointer enters, goes down, comes up, clicks and leaves.</summary>
+    /// <summary>A tap, delivered in one frame: the pointer enters, goes down, comes up, clicks and leaves.</summary>
     public static bool Click(string name, float? x = null, float? y = null)
     {
         if (x.HasValue) Engine.SetPointer(x.Value, y.Value);
@@ -90,27 +90,35 @@ public static class Host
             Console.WriteLine("No active button named " + name);
             return false;
         }
-        EventTrigger trigger = go.GetComponent<EventTrigger>();
-        trigger?.Send(EventTriggerType.PointerEnter);
-        trigger?.Send(EventTriggerType.PointerDown);
-        trigger?.Send(EventTriggerType.PointerUp);
-        trigger?.Send(EventTriggerType.PointerClick);
-        Button b = go.GetComponent<Button>();
-        if (b != null && b.enabled && b.interactable) b.onClick.Invoke();
-        trigger?.Send(EventTriggerType.PointerExit);
+        Engine.Tap(() =>
+        {
+            EventTrigger trigger = go.GetComponent<EventTrigger>();
+            trigger?.Send(EventTriggerType.PointerEnter);
+            trigger?.Send(EventTriggerType.PointerDown);
+            trigger?.Send(EventTriggerType.PointerUp);
+            trigger?.Send(EventTriggerType.PointerClick);
+            Button b = go.GetComponent<Button>();
+            if (b != null && b.enabled && b.interactable) b.onClick.Invoke();
+            trigger?.Send(EventTriggerType.PointerExit);
+        });
+        Engine.Frame();
         return true;
     }
 
-    /// <summary>A drag by (dx, dy): the drag handlers and the begin- and end-drag entries of active objects.</summary>
+    /// <summary>A drag by (dx, dy) in one frame: the drag handlers and the begin- and end-drag entries of active objects.</summary>
     public static void Drag(float dx, float dy)
     {
         var data = new PointerEventData { delta = new Vector2(dx, dy), position = Input.mousePosition };
         Engine.Touch(new Vector2(dx, dy));
-        foreach (IBeginDragHandler h in Engine.FindAll<IBeginDragHandler>().ToArray()) Engine.Guard(() => h.OnBeginDrag(data));
-        foreach (IDragHandler h in Engine.FindAll<IDragHandler>().ToArray()) Engine.Guard(() => h.OnDrag(data));
-        EventTrigger[] triggers = Engine.FindAll<EventTrigger>().Where(t => t.Has(EventTriggerType.BeginDrag)).ToArray();
-        foreach (EventTrigger t in triggers) t.Send(EventTriggerType.BeginDrag);
-        foreach (EventTrigger t in triggers) t.Send(EventTriggerType.EndDrag);
+        Engine.Tap(() =>
+        {
+            foreach (IBeginDragHandler h in Engine.FindAll<IBeginDragHandler>().ToArray()) h.OnBeginDrag(data);
+            foreach (IDragHandler h in Engine.FindAll<IDragHandler>().ToArray()) h.OnDrag(data);
+            EventTrigger[] triggers = Engine.FindAll<EventTrigger>().Where(t => t.Has(EventTriggerType.BeginDrag)).ToArray();
+            foreach (EventTrigger t in triggers) t.Send(EventTriggerType.BeginDrag);
+            foreach (EventTrigger t in triggers) t.Send(EventTriggerType.EndDrag);
+        });
+        Engine.Frame();
     }
 
     /// <summary>The active scene's visible texts, the panels' animator states and the open panels.</summary>

@@ -16,6 +16,15 @@ public static class Tutorial
         return tut;
     }
 
+    /// <summary>The level's ManagerTut; Level01 holds the tutorial's two towers.</summary>
+    public static ManagerTut Level(Transform canvas, int number, GameObject pause)
+    {
+        ManagerTut tut = Create(canvas);
+        tut.pause = pause;
+        tut.map = tut.pan1 = tut.pan3 = Build.Ui("TutScroll", canvas).AddComponent<ScrollRect>();
+        return tut;
+    }
+
     static ManagerTut Create(Transform canvas)
     {
         GameObject holder = Build.Go("ManagerTut");

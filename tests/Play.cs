@@ -31,6 +31,29 @@ public static class Play
     /// <summary>Restarts the program on the same data folder.</summary>
     public static void Restart() => Host.Start();
 
+    /// <summary>From the menu's map into a level, with the mission's stars saved so the menu opens it.</summary>
+    public static void Level(int number = 1, int mission = 0, params (string key, object value)[] saved)
+    {
+        Start(saved.Append(("TutorialEnd", "yes")).Append(("numLvl" + (number - 1), mission == 0 ? 0 : mission + 2)).ToArray());
+        Wait(0.5f);
+        Tap("Flag" + number.ToString("00"));
+        if (mission > 0) Tap("Difficulty/" + mission);
+        Tap("BtnPlay");
+        Wait(1f);
+        Assert.Equal("Level" + number.ToString("00"), Scene);
+    }
+
+    /// <summary>Chooses a unit, taps a hex, closes the choice and waits for the landing.</summary>
+    public static CannonType Summon(int unit, string hex)
+    {
+        Tap("Unit" + unit);
+        Wait(0.1f);
+        Tap(hex);
+        Tap("BtnCancel");
+        Wait(Balance.TimeCall[unit] + 1.6f);
+        return Object(hex + "/Launch").transform.Cast<Transform>().Select(t => t.GetComponent<CannonType>()).First(c => c != null);
+    }
+
     public static void Wait(float seconds) => Engine.Run(seconds);
 
     public static void Tap(string name)

@@ -152,7 +152,7 @@ public class ResearchTests : IDisposable
     }
 
     [Fact]
-    public void MapBundleIsDownloadedOnceIntoTheDataFolder()
+    public void MapBundleIsDownloadedOnceAndTheLevelsMapIsPlacedFromIt()
     {
         Menu();
         string bundle = Path.Combine(Settings.DataPath, "a");
@@ -160,6 +160,27 @@ public class ResearchTests : IDisposable
         Assert.False(Play.Active("LoadingScreen/Loading"));
         Restart();
         Assert.Equal(1, server.Requests.Count(r => r == "/bundle/android/lvlmap"));
+        Play.Tap("Flag03");
+        Play.Tap("BtnPlay");
+        Assert.True(Play.Active("LoadingScreen/Loading"));
+        Play.Wait(2f);
+        Assert.Equal("Level03", Play.Scene);
+        Assert.True(Play.Active("LevelParent/Map/3(Clone)"));
+        Assert.False(Play.Active("LoadingScreen/Loading"));
+    }
+
+    [Fact]
+    public void WithoutItsBundleTheLevelKeepsTheLoadingScreen()
+    {
+        Menu();
+        File.Delete(Path.Combine(Settings.DataPath, "a"));
+        Settings.StudioServer = "";
+        Play.Tap("Flag12");
+        Play.Tap("BtnPlay");
+        Play.Wait(2f);
+        Assert.Equal("Level12", Play.Scene);
+        Assert.Empty(Play.Object("LevelParent/Map").transform.Cast<Transform>());
+        Assert.True(Play.Active("LoadingScreen/Loading"));
     }
 
     [Fact]

@@ -23,6 +23,7 @@ namespace UnityEngine.StandIn
         static readonly List<InvokeEntry> invokes = new List<InvokeEntry>();
         static readonly Dictionary<string, Action> scenes = new Dictionary<string, Action>();
         static readonly List<Task> network = new List<Task>();
+        static readonly List<Action> taps = new List<Action>();
         static int buildDepth;
         static string pendingScene;
         static AsyncOperation pendingAsync;
@@ -58,7 +59,7 @@ namespace UnityEngine.StandIn
         {
             foreach (GameObject go in objects.ToArray()) DestroyNow(go);
             objects.Clear(); behaviours.Clear(); awakeQueue.Clear(); destroyQueue.Clear();
-            routines.Clear(); invokes.Clear(); scenes.Clear(); keysDown.Clear(); touches.Clear();
+            routines.Clear(); invokes.Clear(); scenes.Clear(); keysDown.Clear(); touches.Clear(); taps.Clear();
             WaitForNetwork();
             buildDepth = 0; pendingScene = null; pendingAsync = null;
             time = unscaledTime = 0; timeScale = 1f; frameCount = 0; ActiveScene = "";
@@ -434,6 +435,8 @@ namespace UnityEngine.StandIn
             StartPass();
             Each("FixedUpdate");
             StartPass();
+            foreach (Action tap in taps.ToArray()) Guard(tap);
+            taps.Clear();
             Each("Update");
             RunInvokes();
             RunRoutines();
@@ -531,6 +534,9 @@ namespace UnityEngine.StandIn
             int frames = (int)Math.Round(seconds / FrameStep);
             for (int i = 0; i < frames && !QuitRequested; i++) Frame();
         }
+
+        /// <summary>Runs the host's tap in the next frame's Update, where the event system would deliver it.</summary>
+        public static void Tap(Action tap) => taps.Add(tap);
 
         public static void PressKey(KeyCode key) => keysDown.Add(key);
         public static void SetPointer(float x, float y) => mousePosition = new Vector3(x, y, 0f);
