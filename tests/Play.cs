@@ -34,10 +34,10 @@ public static class Play
     /// <summary>From the menu's map into a level, with the mission's stars saved so the menu opens it.</summary>
     public static void Level(int number = 1, int mission = 0, params (string key, object value)[] saved)
     {
-        Start(saved.Append(("TutorialEnd", "yes")).Append(("numLvl" + (number - 1), mission == 0 ? 0 : mission + 2)).ToArray());
+        Start(new (string, object)[] { ("TutorialEnd", "yes"), ("numLvl" + (number - 1), mission == 0 ? 0 : mission + 2) }.Concat(saved).ToArray());
         Wait(0.5f);
         Tap("Flag" + number.ToString("00"));
-        if (mission > 0) Tap("Difficulty/" + mission);
+        Tap("Difficulty/" + mission);
         Tap("BtnPlay");
         Wait(1f);
         Assert.Equal("Level" + number.ToString("00"), Scene);
@@ -55,6 +55,8 @@ public static class Play
     }
 
     public static void Wait(float seconds) => Engine.Run(seconds);
+
+    public static void Key(string key) => Host.Execute("key " + key);
 
     public static void Tap(string name)
     {
