@@ -13,8 +13,13 @@ public static class Level
 {
     public const int GroundLayer = 8, TowerLayer = 9, EnemyLayer = 10, ObstacleLayer = 11;
 
-    /// <summary>Energy, victory price and lives of missions 0, 1 and 2.</summary>
+    /// <summary>Energy, victory price and lives of missions 0, 1 and 2; level 1's first two are the tutorial's.</summary>
     public static readonly int[,] MissionData = { { 300, 1000, 20 }, { 400, 1500, 20 }, { 500, 2000, 10 } };
+    public static readonly int[] TutorialEnergy = { 1200, 1500 };
+
+    /// <summary>The units each mission offers on level 1, the tutorial's: the MG, then the MG and the cannon.</summary>
+    static bool[] Units(int number, int mission) =>
+        Enumerable.Range(0, 6).Select(u => number != 1 || mission == 2 || u == 0 || (mission == 1 && u == 2)).ToArray();
 
     /// <summary>The hexes: two columns beside the lanes, six rows.</summary>
     public static Vector3 HexPosition(int i) => new Vector3(i % 2 == 0 ? -6f : 6f, 0f, 20f - 8f * (i / 2));
@@ -181,14 +186,17 @@ public static class Level
         staffEnemy.animFinalWave = finalWave;
         staffEnemy.time = new[] { 5f, 5f, 4f };
         staffEnemy.minusTimeSpawn = 0.5f;
-        staffEnemy.maxWave = (byte)Waves.WaveCount;
+        staffEnemy.maxWave = (byte)Waves.WaveCount(number);
 
         SystemInLevel system = Build.Go("SystemInLevel").AddComponent<SystemInLevel>();
         system.economy = economy;
         system.v = v;
         system.numLvl = n;
         system.nameLvl = Scenes.LevelName(number);
-        system.missionData = Enumerable.Range(0, 3).Select(m => new SystemInLevel.Mission { energy = MissionData[m, 0], priceVictory = MissionData[m, 1], lives = MissionData[m, 2] }).ToArray();
+        system.missionData = Enumerable.Range(0, 3).Select(m => new SystemInLevel.Mission
+        {
+            energy = number == 1 && m < 2 ? TutorialEnergy[m] : MissionData[m, 0], priceVictory = MissionData[m, 1], lives = MissionData[m, 2]
+        }).ToArray();
 
         LevelData level = Build.Go("LevelData").AddComponent<LevelData>();
         level.panelHex = panelHex.transform;
@@ -203,7 +211,7 @@ public static class Level
         level.info = new InfoVhicel { panelInfo = info, spriteBlock = new Sprite("locked"), tech = new Sprite("tech") };
         level.activeMech = new ActiveMech
         {
-            tower = Enumerable.Range(0, 3).Select(_ => new Tower { mech = Enumerable.Repeat(true, 6).ToArray() }).ToArray(),
+            tower = Enumerable.Range(0, 3).Select(m => new Tower { mech = Units(number, m) }).ToArray(),
             upgrade = Enumerable.Repeat(true, 4).ToArray()
         };
         level.techBtn = new TechBtn
@@ -252,7 +260,7 @@ public static class Level
         Build.Go("LoadAssetbunle").AddComponent<LoadAssetbunle>();
         ShowAds ads = Build.Go("ShowAds").AddComponent<ShowAds>();
         retryEnergy.Click(ads, "AdsShow", 4);
-        Tutorial.Level(canvas, number, pauseBtn.gameObject);
+        Tutorial.Level(canvas, number, pauseBtn.gameObject, panelHex.transform, level.prefab[0]);
         Waves.Manager(number, hud);
         Waves.WaypointGraph(panelHex.transform);
     }

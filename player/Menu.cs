@@ -184,6 +184,9 @@ public static class Menu
         for (int i = 0; i < 30; i++) Flag(i, flags.transform);
         menu.map.panelMission = Build.Anim("PanelMission", canvas);
 
+        // The menu scenes hold LevelData too, with no hexes: its Start stops at once there.
+        Build.Go("LevelData").AddComponent<LevelData>().panelHex = Build.Ui("PanelHex", canvas).transform;
+
         GameObject levelsObject = Build.Go("GameLevels");
         GameLevels levels = levelsObject.AddComponent<GameLevels>();
         levels.flagFolder = flags;

@@ -9,6 +9,8 @@ public static class Tutorial
     public static ManagerTut Menu(Transform canvas, ScrollRect map, ScrollRect pan1, ScrollRect pan3)
     {
         ManagerTut tut = Create(canvas);
+        tut.tower1 = Build.Go("Tower1", null, false);
+        tut.tower2 = Build.Go("Tower2", null, false);
         tut.map = map;
         tut.pan1 = pan1;
         tut.pan3 = pan3;
@@ -16,13 +18,34 @@ public static class Tutorial
         return tut;
     }
 
-    /// <summary>The level's ManagerTut; Level01 holds the tutorial's two towers.</summary>
-    public static ManagerTut Level(Transform canvas, int number, GameObject pause)
+    /// <summary>Towers to build before each build task (curNum 0..8) of the tutorial is done, counted over the battle.</summary>
+    public static readonly byte[] TowersForTask = { 5, 7, 9, 255, 3, 6, 7, 8, 9 };
+
+    /// <summary>The level's ManagerTut. Level01 holds the tutorial's two MG towers on hexes 1 and 2, hidden until the tutorial shows them.</summary>
+    public static ManagerTut Level(Transform canvas, int number, GameObject pause, Transform panelHex, GameObject mg)
     {
         ManagerTut tut = Create(canvas);
         tut.pause = pause;
         tut.map = tut.pan1 = tut.pan3 = Build.Ui("TutScroll", canvas).AddComponent<ScrollRect>();
+        tut.hands.countTower = TowersForTask;
+        if (number == 1)
+        {
+            tut.tower1 = Tower(panelHex.GetChild(0), mg);
+            tut.tower2 = Tower(panelHex.GetChild(1), mg);
+        }
         return tut;
+    }
+
+    static GameObject Tower(Transform hex, GameObject mg)
+    {
+        Transform launch = hex.GetChild(1);
+        GameObject tower = Object.Instantiate(mg, launch.position, launch.rotation);
+        tower.SetActive(false);
+        tower.transform.SetParent(launch, true);
+        CannonType cannon = tower.GetComponent<CannonType>();
+        cannon.hex = hex.GetComponent<ClickHex>();
+        tower.GetComponent<TowersHp>().mgTut = true;
+        return tower;
     }
 
     static ManagerTut Create(Transform canvas)

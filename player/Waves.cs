@@ -10,7 +10,8 @@ using UnityEngine.UI;
 /// </summary>
 public static class Waves
 {
-    public const int WaveCount = 3;
+    /// <summary>Level 1 is the tutorial's level: six waves, so its battles run through their steps.</summary>
+    public static int WaveCount(int number) => number == 1 ? 6 : 3;
 
     public struct Kind
     {
@@ -107,7 +108,9 @@ public static class Waves
         Transform path = Path("Path", mission, new[] { -3f, 0f, 3f });
         string[] kinds = LevelKinds(number);
         int extra = (number - 1) / 5;
-        int[][] counts = { new[] { 3 + extra, 4 + extra, 5 + extra }, new[] { 0, 2 + extra, 3 + extra } };
+        int[][] counts = number == 1
+            ? new[] { new[] { 3, 3, 3, 3, 3, 3 }, new[] { 0, 1, 1, 1, 1, 1 } }
+            : new[] { new[] { 3 + extra, 4 + extra, 5 + extra }, new[] { 0, 2 + extra, 3 + extra } };
         for (int s = 0; s < 2; s++)
         {
             Kind k = Kinds.First(x => x.name == kinds[s]);

@@ -218,7 +218,7 @@ public class BattleTests
     [Fact]
     public void AllEnemiesGoneGivesVictoryStarsCountedCoinsAndTheNextFlag()
     {
-        Play.Level(1, 0, ("lastOpenFlag", 0));
+        Play.Level(2, 0, ("lastOpenFlag", 1));
         Play.Summon(0, "Hex03");
         Play.Summon(2, "Hex04");
         Play.Tap("WaveBtn");
@@ -231,8 +231,8 @@ public class BattleTests
         int stars = lives == 20 ? 3 : lives >= 10 ? 2 : 1;
         Assert.Equal(3000 + price, PlayerPrefs.GetInt("coins"));
         Assert.Equal((3000 + price).ToString(), Play.Text("Victory/GlobalMoney"));
-        Assert.Equal(1, PlayerPrefs.GetInt("lastOpenFlag"));
-        Assert.Equal(stars, PlayerPrefs.GetInt("numLvl0"));
+        Assert.Equal(2, PlayerPrefs.GetInt("lastOpenFlag"));
+        Assert.Equal(stars, PlayerPrefs.GetInt("numLvl1"));
         Assert.Equal(1, PlayerPrefs.GetInt("WasVictory"));
         Assert.Equal(SystemInLevel.instance.v.stGold, Play.Object("Victory/Star1").GetComponent<Image>().color);
         Assert.True(Play.Object("Victory/BtnMenu").GetComponent<Button>().interactable);
@@ -263,14 +263,14 @@ public class BattleTests
     [Fact]
     public void KeysBWinAndTheReplayOfAStarredLevelPaysLess()
     {
-        Play.Level(1, 0, ("lastOpenFlag", 5), ("numLvl0", 2));
+        Play.Level(2, 0, ("lastOpenFlag", 5), ("numLvl1", 2));
         Play.Key("B");
         Play.Wait(8f);
         Assert.Equal(3500, PlayerPrefs.GetInt("coins"));
-        Assert.Equal(3, PlayerPrefs.GetInt("numLvl0"));
+        Assert.Equal(3, PlayerPrefs.GetInt("numLvl1"));
         Assert.Equal(5, PlayerPrefs.GetInt("lastOpenFlag"));
 
-        Play.Level(1, 0, ("lastOpenFlag", 5), ("numLvl0", 3));
+        Play.Level(2, 0, ("lastOpenFlag", 5), ("numLvl1", 3));
         Play.Key("B");
         Play.Wait(8f);
         Assert.Equal(3100, PlayerPrefs.GetInt("coins"));
@@ -279,18 +279,18 @@ public class BattleTests
     [Fact]
     public void MissionsOneAndTwoCutReplaysByTheirSavedResult()
     {
-        Play.Level(1, 1, ("starsMission_2_0", 2));
+        Play.Level(2, 1, ("starsMission_2_1", 2));
         Play.Key("B");
         Play.Wait(8f);
         Assert.Equal(3000 + 1500 - 375, PlayerPrefs.GetInt("coins"));
-        Assert.Equal(4, PlayerPrefs.GetInt("numLvl0"));
-        Assert.Equal(0, PlayerPrefs.GetInt("starsMission_2_0"));
+        Assert.Equal(4, PlayerPrefs.GetInt("numLvl1"));
+        Assert.Equal(0, PlayerPrefs.GetInt("starsMission_2_1"));
 
-        Play.Level(1, 2, ("starsMission_3_0", 0));
+        Play.Level(2, 2, ("starsMission_3_1", 0));
         Play.Key("B");
         Play.Wait(8f);
         Assert.Equal(3000 + 200, PlayerPrefs.GetInt("coins"));
-        Assert.Equal(5, PlayerPrefs.GetInt("numLvl0"));
+        Assert.Equal(5, PlayerPrefs.GetInt("numLvl1"));
     }
 
     [Fact]

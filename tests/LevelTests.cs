@@ -176,7 +176,7 @@ public class LevelTests
     [Fact]
     public void FinishedResearchRaisesTheVehiclesStatsAndTheBoosts()
     {
-        Play.Level(1, 0, ("numAccessUpgrCart0/1", 1), ("numAccessUpgrCart0/3", 1), ("numAccessUpgrCart0/0", 1), ("numAccessUpgrCart6/0", 1));
+        Play.Level(2, 0, ("numAccessUpgrCart0/1", 1), ("numAccessUpgrCart0/3", 1), ("numAccessUpgrCart0/0", 1), ("numAccessUpgrCart6/0", 1));
         Assert.Equal(2.2f, OverallTechCannon.instance.veh01[0].damage, 3);
         Assert.Equal(90f, OverallTechCannon.instance.veh01[0].cost, 3);
         Assert.Equal("90", Play.Text("Unit0/Cost/Text"));
@@ -213,7 +213,7 @@ public class LevelTests
     [Fact]
     public void CameraShakesOnLandingUnlessShakeIsOffAndReportsDragDirections()
     {
-        Play.Level(1, 0, ("shake", "no"));
+        Play.Level(2, 0, ("shake", "no"));
         Assert.Equal(1, GameMenu.instance.sh);
         Play.Summon(0, "Hex03");
         Assert.Equal(EZCameraShake.CameraShakeState.Inactive, EZCameraShake.CameraShaker.Instance.State);

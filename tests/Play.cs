@@ -32,7 +32,7 @@ public static class Play
     public static void Restart() => Host.Start();
 
     /// <summary>From the menu's map into a level, with the mission's stars saved so the menu opens it.</summary>
-    public static void Level(int number = 1, int mission = 0, params (string key, object value)[] saved)
+    public static void Level(int number = 2, int mission = 0, params (string key, object value)[] saved)
     {
         Start(new (string, object)[] { ("TutorialEnd", "yes"), ("numLvl" + (number - 1), mission == 0 ? 0 : mission + 2) }.Concat(saved).ToArray());
         Wait(0.5f);
