@@ -108,7 +108,7 @@ public static class Host
     /// <summary>A drag by (dx, dy) in one frame: the drag handlers and the begin- and end-drag entries of active objects.</summary>
     public static void Drag(float dx, float dy)
     {
-        var data = new PointerEventData { delta = new Vector2(dx, dy), position = Input.mousePosition };
+        var data = new PointerEventData { delta = new Vector2(dx, dy) };
         Engine.Touch(new Vector2(dx, dy));
         Engine.Tap(() =>
         {

@@ -160,6 +160,7 @@ public class BattleTests
         Assert.True(Host.Click("TapField", x, y));
         Assert.Equal(90f, mg.hpScr.curHp);
         Assert.Equal(40f, far.hpScr.curHp);
+        Assert.Contains(Object.FindObjectsOfType<ParticleSystem>(), p => p.name == "smallHp(Clone)" && p.isPlaying);
         Assert.Equal(1, PlayerPrefs.GetInt("boostHp"));
         Assert.Equal("1", Play.Text("BoostHp/Count"));
         Assert.False(Play.Active("TapField"));
@@ -211,8 +212,11 @@ public class BattleTests
         Assert.Equal(300, Energy);
         Play.Tap("PanelPause/quit");
         Play.Tap("PanelAsk/Yes");
+        Assert.True(Play.Active("LoadingScreen/Loading"));
         Play.Wait(1f);
         Assert.Equal("MainMenu", Play.Scene);
+        Play.Wait(7f);
+        Assert.False(Play.Active("LoadingScreen/Loading"));
     }
 
     [Fact]

@@ -48,8 +48,6 @@ namespace UnityEngine
             if (index >= positions.Length) System.Array.Resize(ref positions, index + 1);
             positions[index] = position;
         }
-
-        public Vector3 GetPosition(int index) => positions[index];
     }
 
     public class SpriteRenderer : Component

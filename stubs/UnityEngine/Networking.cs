@@ -72,10 +72,9 @@ namespace UnityEngine
     {
         readonly Task<Web.Result> task;
 
-        public WWW(string url) { this.url = url; task = Web.Fetch(url, null); }
-        public WWW(string url, WWWForm form) { this.url = url; task = Web.Fetch(url, form.fields); }
+        public WWW(string url) { task = Web.Fetch(url, null); }
+        public WWW(string url, WWWForm form) { task = Web.Fetch(url, form.fields); }
 
-        public string url { get; }
         public bool isDone => task.IsCompleted;
         public override bool keepWaiting => !isDone;
         public string error => isDone ? task.Result.error : null;
@@ -90,7 +89,6 @@ namespace UnityEngine.Networking
     {
         internal Func<byte[]> source = () => null;
         public byte[] data => source();
-        public string text => data == null ? null : Encoding.UTF8.GetString(data);
     }
 
     public class UnityWebRequest
@@ -117,7 +115,6 @@ namespace UnityEngine.Networking
 
         public bool isDone => task != null && task.IsCompleted;
         public float downloadProgress => isDone ? 1f : 0f;
-        public string error => isDone ? task.Result.error : null;
     }
 }
 

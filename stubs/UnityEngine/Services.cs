@@ -16,7 +16,6 @@ namespace UnityEngine
         public static float deltaTime => deltaTimeValue;
         public static float fixedDeltaTime => Engine.FrameStep;
         public static float time => (float)Engine.time;
-        public static float unscaledTime => (float)Engine.unscaledTime;
         public static int frameCount => Engine.frameCount;
 
         public static float timeScale
@@ -36,7 +35,6 @@ namespace UnityEngine
     public struct Touch
     {
         public Vector2 deltaPosition { get; set; }
-        public Vector2 position { get; set; }
     }
 
     public static class Input

@@ -66,7 +66,6 @@ namespace UnityEngine.EventSystems
     public class PointerEventData
     {
         public Vector2 delta { get; set; }
-        public Vector2 position { get; set; }
     }
 
     public enum EventTriggerType { PointerEnter, PointerExit, PointerDown, PointerUp, PointerClick, BeginDrag, EndDrag }

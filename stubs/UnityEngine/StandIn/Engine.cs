@@ -31,7 +31,7 @@ namespace UnityEngine.StandIn
 
         internal static bool BuildingAssets { get; private set; }
         internal static string ActiveScene { get; private set; } = "";
-        internal static double time, unscaledTime;
+        internal static double time;
         internal static float timeScale = 1f;
         internal static int frameCount;
         internal static readonly HashSet<KeyCode> keysDown = new HashSet<KeyCode>();
@@ -42,8 +42,6 @@ namespace UnityEngine.StandIn
 
         /// <summary>Registers the code that builds a scene, by the name the scripts load it with.</summary>
         public static void RegisterScene(string name, Action build) => scenes[name] = build;
-
-        public static bool HasScene(string name) => scenes.ContainsKey(name);
 
         /// <summary>Objects created inside build are prefabs: kept out of the scene until instantiated.</summary>
         public static GameObject BuildAsset(Func<GameObject> build)
@@ -62,7 +60,7 @@ namespace UnityEngine.StandIn
             routines.Clear(); invokes.Clear(); scenes.Clear(); keysDown.Clear(); touches.Clear(); taps.Clear();
             WaitForNetwork();
             buildDepth = 0; pendingScene = null; pendingAsync = null;
-            time = unscaledTime = 0; timeScale = 1f; frameCount = 0; ActiveScene = "";
+            time = 0; timeScale = 1f; frameCount = 0; ActiveScene = "";
             QuitRequested = false; mousePosition = Vector3.zero;
             AudioListener.volume = 1f;
             PlayerPrefs.Unload();
@@ -428,7 +426,6 @@ namespace UnityEngine.StandIn
         public static void Frame()
         {
             frameCount++;
-            unscaledTime += FrameStep;
             time += FrameStep * timeScale;
             Time.deltaTimeValue = FrameStep * timeScale;
 
