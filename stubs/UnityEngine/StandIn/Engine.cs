@@ -110,7 +110,7 @@ namespace UnityEngine.StandIn
                 if (nowActive)
                 {
                     if (buildDepth > 0) awakeQueue.Add(mb);
-                    else Awake(mb);
+                    else if (mb.gameObject.activeInHierarchy) Awake(mb);
                 }
                 else StopCoroutines(mb);
             }
@@ -217,13 +217,12 @@ namespace UnityEngine.StandIn
                 Transform t = clone.transform;
                 if (parent != null)
                 {
+                    t.SetParent(parent, false);
                     if (worldStays)
                     {
-                        t.SetParent(parent, false);
                         t.position = source.transform.position;
                         t.rotation = source.transform.rotation;
                     }
-                    else t.SetParent(parent, false);
                 }
                 if (position.HasValue) t.position = position.Value;
                 if (rotation.HasValue) t.rotation = rotation.Value;
@@ -292,10 +291,11 @@ namespace UnityEngine.StandIn
             foreach (GameObject go in objects.ToArray())
                 if (!go.destroyed && go.transform.parentValue == null && !go.persistent) DestroyNow(go);
             ActiveScene = name;
+            int kept = objects.Count;
             buildDepth++;
             try { scenes[name](); }
             finally { buildDepth--; }
-            foreach (GameObject go in objects.ToArray())
+            foreach (GameObject go in objects.Skip(kept).ToArray())
                 foreach (Component c in go.components) Serializer.FillNulls(c);
             if (buildDepth == 0) FlushAwake();
         }
