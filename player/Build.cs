@@ -4,7 +4,7 @@ using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
 /// <summary>
-/// Small helpers the scene builders use: objects, UI pieces, child paths and the scene's calls
+/// Small helpers the scene builders use: objects, UI pieces and the scene's calls
 /// (a Button's onClick or an EventTrigger entry naming a script's public method and its argument).
 /// </summary>
 public static class Build
@@ -32,8 +32,6 @@ public static class Build
         go.tag = "Panel";
         return go;
     }
-
-    public static T Add<T>(GameObject go) where T : Component => go.AddComponent<T>();
 
     public static Text Label(string name, Transform parent, string text = "")
     {
@@ -83,13 +81,6 @@ public static class Build
     {
         EventTrigger trigger = go.GetComponent<EventTrigger>() ?? go.AddComponent<EventTrigger>();
         return trigger.Get(type);
-    }
-
-    /// <summary>The transform at a path of child indices, such as "0/1/2".</summary>
-    public static Transform Child(Transform root, string path)
-    {
-        foreach (string part in path.Split('/', StringSplitOptions.RemoveEmptyEntries)) root = root.GetChild(int.Parse(part));
-        return root;
     }
 
     public static Color Rgb(float r, float g, float b, float a = 1f) => new Color(r, g, b, a);

@@ -14,6 +14,7 @@ public static class Play
     /// <summary>A fresh start at Hub; saved keys are written before the first frame, as a previous run would have.</summary>
     public static void Start(params (string key, object value)[] saved)
     {
+        if (Path.GetFileName(Settings.DataPath).StartsWith("game-test-") && Directory.Exists(Settings.DataPath)) Directory.Delete(Settings.DataPath, true);
         Settings.DataPath = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
         Settings.StudioServer = "";
         Settings.AdReady = true;
