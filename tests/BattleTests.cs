@@ -362,7 +362,7 @@ public class BattleTests
     public void RoachLocksATowerAndBaneBlastsTowersAndDies()
     {
         Play.Level(2);
-        CannonType mg = Play.Summon(0, "Hex03");
+        Play.Summon(0, "Hex03");
         EnemyScript roach = Stand(0, Level.HexPosition(2) + new Vector3(3f, 0f, 0f));
         Assert.IsType<Roach>(roach);
         Play.Wait(1.5f);

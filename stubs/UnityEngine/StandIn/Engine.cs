@@ -262,23 +262,22 @@ namespace UnityEngine.StandIn
 
         // ---------------------------------------------------------------- scenes
 
+        /// <summary>True when a builder is registered for the scene; otherwise logs Unity's error.</summary>
+        static bool Known(string name)
+        {
+            if (scenes.ContainsKey(name)) return true;
+            Debug.LogError($"Scene '{name}' couldn't be loaded because it has not been added to the build settings");
+            return false;
+        }
+
         internal static void RequestScene(string name)
         {
-            if (!scenes.ContainsKey(name))
-            {
-                Debug.LogError($"Scene '{name}' couldn't be loaded because it has not been added to the build settings");
-                return;
-            }
-            pendingScene = name;
+            if (Known(name)) pendingScene = name;
         }
 
         internal static AsyncOperation RequestSceneAsync(string name)
         {
-            if (!scenes.ContainsKey(name))
-            {
-                Debug.LogError($"Scene '{name}' couldn't be loaded because it has not been added to the build settings");
-                return null;
-            }
+            if (!Known(name)) return null;
             pendingAsync = new AsyncOperation();
             pendingAsync.sceneName = name;
             pendingAsyncFrames = 0;
