@@ -94,7 +94,7 @@ public class Boost : MonoBehaviour
             Laser();
 
         }
-        nBoost = -1;
+        ReturnBtn();
     }
     void AddHp()
     {

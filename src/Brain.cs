@@ -31,11 +31,11 @@ public class Brain : EnemyScript
         if (obj.Length > 1){
             fxShoot.Play();
         }
-        // Index 0 is skipped and treated as the Brain's own collider, which is why the effect
+        // The Brain's own collider is among the hits and is skipped, which is why the effect
         // needs more than one hit.
-        for (int i = 1; i < obj.Length; i++) {
+        for (int i = 0; i < obj.Length; i++) {
             EnemyScript  enemy = obj[i].GetComponent<EnemyScript>();
-            enemy.IncreaseDamage();
+            if (enemy != this) enemy.IncreaseDamage();
         }
     }
 }

@@ -346,8 +346,8 @@ public class CartUpgrade : MonoBehaviour{
     /// </summary>
     public void Ads(){
     	if (PlayerPrefs.GetString ("TutorialEnd") != "yes") return;
-    	ShowAds.instance.ShowAdsMinusHours (this);
     	GameMenu.instance.splashLoad.SetActive(true);
+    	ShowAds.instance.ShowAdsMinusHours (this);
     }
 
     /// <summary>

@@ -318,14 +318,11 @@ public class GameMenu : MonoBehaviour
         PlayerPrefs.SetInt("gems", gemsVal);
     }
     /// <summary>
-    /// The saved values are taken before AddMoney adds coins, so the 500 coins it credits after one
-    /// second are only stored by a later save.
+    /// The values are saved by AddMoney once it has added the coins, one second later.
     /// </summary>
     public void SaveCoinsGems(int c)
     {
         StartCoroutine(AddMoney());
-        PlayerPrefs.SetInt("coins", coinsVal);
-        PlayerPrefs.SetInt("gems", gemsVal);
     }
     /// <summary>
     /// This is the coins-panel animation for a rewarded grant. The delays let the fly-in animation
@@ -336,6 +333,7 @@ public class GameMenu : MonoBehaviour
         addMoney.SetTrigger("move");
         yield return new WaitForSeconds(0.6f);
         coinsVal += costGem;
+        SaveCoinsGems();
     }
     public void PointerDown(Animator btn) {
         // Tutorial steps 3, 29 to 36 and 40 lock these buttons. The same condition guards
@@ -1548,6 +1546,7 @@ public class GameMenu : MonoBehaviour
         // Resetting to 1 here means the wheel never reuses a pack size left from an earlier paid
         // purchase.
         curCountBoost = 1;
+        txtB = "x1";
         AudioManager.instance.Play("Coin");
         if (b == 0)
         {

@@ -7,7 +7,7 @@ public class Graph {
 	List<Node> pathList = new List<Node>();
 
 	/// <summary>
-	/// The three flags are kept as the callers pass them; nothing reads them.
+	/// Only the node is added; the three flags the callers pass are not stored.
 	/// </summary>
 	public void AddNode(GameObject id, bool first, bool second, bool third){
 		nodes.Add(new Node(id));

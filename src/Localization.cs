@@ -35,7 +35,7 @@ public class Localization : MonoBehaviour
 
     void Start()
     {
-  
+        CheckLangMenu();
     }
 
     /// <summary>

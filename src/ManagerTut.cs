@@ -58,7 +58,12 @@ public class ManagerTut : MonoBehaviour {
 					Tut ();
 				}
 			} else if (PlayerPrefs.GetInt ("Tut") == 25) {
-				Tut25 ();
+				// Step 25 goes on in MainMenu, where the battle's victory leads.
+				if (currentScene.name != "MainMenu") {
+					StartCoroutine (GameLoader.instance.Load ("MainMenu"));
+				} else {
+					Tut25 ();
+				}
 			} else if (PlayerPrefs.GetInt ("Tut") == 40) {
 				if (currentScene.name != "Level01") {
 					StartCoroutine (GameLoader.instance.Load ("Level01"));

@@ -135,8 +135,8 @@ public class StaffEnemy : MonoBehaviour
 	{
 		bool done = false;
 		// Polls every 2 seconds. Victory is called once, on the first poll that finds no
-		// EnemyScript objects.
-		while (!done)
+		// EnemyScript objects; a defeat ends the polling.
+		while (!done && !SystemInLevel.instance.defeat)
 		{
 			EnemyScript[] en = FindObjectsOfType<EnemyScript>();
 			if(en.Length <= 0) 

@@ -166,6 +166,9 @@ public class BattleTests
         Assert.False(Play.Active("TapField"));
         Play.Tap("BoostHp");
         Assert.False(Play.Active("TapField"));
+        Play.Wait(10.5f);
+        Play.Tap("BoostHp");
+        Assert.True(Play.Active("TapField"));
     }
 
     [Fact]
@@ -262,6 +265,16 @@ public class BattleTests
         Play.Wait(1f);
         Assert.Equal("Level05", Play.Scene);
         Assert.False(SystemInLevel.instance.defeat);
+
+        Play.Level(11);
+        Play.Tap("WaveBtn");
+        Play.Tap("WaveBtn");
+        for (int i = 0; i < 240 && !SystemInLevel.instance.defeat; i++) Play.Wait(0.5f);
+        Play.Wait(20f);
+        Assert.Empty(Object.FindObjectsOfType<EnemyScript>());
+        Assert.False(Play.Object("Victory").GetComponent<Animator>().GetBool("move"));
+        Assert.Equal(3100, PlayerPrefs.GetInt("coins"));
+        Assert.Equal(0, PlayerPrefs.GetInt("WasVictory"));
     }
 
     [Fact]
@@ -405,8 +418,10 @@ public class BattleTests
         Play.Level(4);
         EnemyScript brain = Stand(1, new Vector3(0f, 0f, 0f));
         EnemyScript zerg = Stand(0, new Vector3(1f, 0f, 0f));
+        Assert.Equal(zerg.GetComponent<Collider>(), Physics.OverlapSphere(brain.transform.position, 5f, brain.mask)[0]);
         Play.Wait(5f);
-        Assert.True(Field<byte>(zerg, "shot") > 0 || Field<byte>(brain, "shot") > 0);
+        Assert.True(Field<byte>(zerg, "shot") > 0);
+        Assert.Equal(0, Field<byte>(brain, "shot"));
     }
 
     [Fact]

@@ -132,6 +132,10 @@ public class MenuTests
         Assert.True(Play.Active("LoadScreen"));
         Play.Wait(11f);
         Assert.False(Play.Active("LoadScreen"));
+        Play.Restart();
+        Play.Wait(1f);
+        Assert.Equal("Магазин", Play.Text("PanelMenu/2/Label"));
+        Play.Tap("BtnLanguage");
         Play.Tap("SheetLanguage/English");
         Assert.Equal("Shop", Play.Text("PanelMenu/2/Label"));
         Play.Tap("SheetLanguage/Close");
@@ -146,6 +150,7 @@ public class MenuTests
         {
             Menu();
             Assert.Equal("ru", Localization.instance.lang.lang);
+            Assert.Equal("Магазин", Play.Text("PanelMenu/2/Label"));
             Menu(("Lang", "eng"));
             Assert.Equal("eng", Localization.instance.lang.lang);
         }
@@ -208,14 +213,27 @@ public class MenuTests
     [Fact]
     public void RewardedAdsGiveCoinsAndASpinOfTheWheel()
     {
-        Menu();
+        Menu(("gems", 30));
+        Play.Tap("PanelMenu/2");
+        Play.Tap("ShopBoost");
+        Play.Wait(1f);
+        Play.Tap("restore3");
+        Assert.Equal("x10", Play.Text("Wheel/Count"));
+        Play.Wait(2f);
+        Play.Tap("CloseWheel");
+        Play.Tap("BtnAdsWheel");
+        Play.Wait(0.1f);
+        Assert.Equal(11, PlayerPrefs.GetInt("boostHp") + PlayerPrefs.GetInt("boostLaser") + PlayerPrefs.GetInt("boostEnergy"));
+        Assert.Equal("x1", Play.Text("Wheel/Count"));
+        Assert.Contains("go", Play.Object("Wheel").GetComponent<Animator>().triggers);
+
         string output = Play.Output(() => Play.Tap("BtnAdsCoins"));
         Assert.Contains("Ad shown: rewardedVideo (Finished)", output);
         Play.Wait(1.5f);
         Assert.Equal("3500", Play.Text("Top/Coins"));
-        Play.Tap("BtnAdsWheel");
-        Assert.Equal(1, PlayerPrefs.GetInt("boostHp") + PlayerPrefs.GetInt("boostLaser") + PlayerPrefs.GetInt("boostEnergy"));
-        Assert.Contains("go", Play.Object("Wheel").GetComponent<Animator>().triggers);
+        Play.Restart();
+        Play.Wait(1f);
+        Assert.Equal("3500", Play.Text("Top/Coins"));
     }
 
     [Fact]

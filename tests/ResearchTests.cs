@@ -149,6 +149,12 @@ public class ResearchTests : IDisposable
         Assert.Equal(7f, PlayerPrefs.GetFloat("0/0/3hour"));
         Assert.Equal(10f, PlayerPrefs.GetFloat("0/0/3min"));
         Assert.False(Play.Active("SplashLoad"));
+
+        Settings.AdReady = false;
+        Play.Tap("v0mech4(Clone)/Minus");
+        Play.Wait(0.5f);
+        Assert.False(Play.Active("SplashLoad"));
+        Assert.Equal(7f, PlayerPrefs.GetFloat("0/0/3hour"));
     }
 
     [Fact]

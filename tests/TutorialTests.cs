@@ -70,13 +70,21 @@ public class TutorialTests : IDisposable
     public void CheckpointTwentyFiveResumesAfterTheFirstBattleWithTheStartingCoins()
     {
         Play.Start(("Tut", 25), ("coins", 100));
-        Play.Wait(1f);
+        Settings.StudioServer = server.Address;
+        Play.Wait(2f);
+        Assert.Equal("MainMenu", Play.Scene);
         Assert.Equal(26, Step);
         Assert.Equal(4500, PlayerPrefs.GetInt("coins"));
         Assert.Equal("4500", Play.Text("Top/Coins"));
         Assert.Equal(1, PlayerPrefs.GetInt("lastOpenFlag"));
         Assert.Equal(3, PlayerPrefs.GetInt("numLvl0"));
         Assert.Equal("Good Commander! Let's do an improvement for the towers.", Play.Text("PanelTutSms/Window/Text"));
+        string[] lines = Input();
+        int from = Array.FindIndex(lines, l => l.StartsWith("# won")) + 3;
+        foreach (string line in lines.Skip(from).TakeWhile(l => !l.StartsWith("# the second type"))) Play.Output(() => Host.Execute(line));
+        Assert.True(Step > 27);
+        Assert.Equal(1, PlayerPrefs.GetInt("numAccessUpgrCart0/0"));
+        Assert.Equal(1, PlayerPrefs.GetInt("numAccessUpgrCart0/2"));
     }
 
     [Fact]
