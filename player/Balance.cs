@@ -41,7 +41,7 @@ public static class Balance
     public static readonly TypeDamage[] SecondWeapon = { TypeDamage.bullet, TypeDamage.bullet, TypeDamage.shellBB, TypeDamage.bullet, TypeDamage.flame, TypeDamage.laser };
 
     /// <summary>Energy costs of the upgrades bought in battle: weapon 1, weapon 2, shield, armour.</summary>
-    public static readonly int[][] UpgradeCost = { new[] { 100, 150, 200 }, new[] { 200, 250 }, new[] { 80, 120, 160 }, new[] { 80, 120 } };
+    public static readonly int[][] UpgradeCost = { new[] { 100, 150, 200, 250 }, new[] { 200, 250 }, new[] { 80, 120, 160 }, new[] { 80, 120 } };
     public static readonly string[] UpgradeNames = { "Weapon", "Second weapon", "Shield", "Acid armour" };
 
     static TypeDamage Type(int vehicle, int level) => level >= 5 ? SecondWeapon[vehicle] : level == 3 && vehicle == 0 ? TypeDamage.laser : FirstWeapon[vehicle];

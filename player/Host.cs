@@ -109,7 +109,6 @@ public static class Host
     public static void Drag(float dx, float dy)
     {
         var data = new PointerEventData { delta = new Vector2(dx, dy) };
-        Engine.Touch(new Vector2(dx, dy));
         Engine.Tap(() =>
         {
             foreach (IBeginDragHandler h in Engine.FindAll<IBeginDragHandler>().ToArray()) h.OnBeginDrag(data);

@@ -151,7 +151,6 @@ public static class Menu
         menu.red = Build.Rgb(0.9f, 0.2f, 0.2f);
         menu.musicBtn = Build.Btn("Music", settings).Click(menu, "BtnFunctionPause", 0).GetComponent<Image>();
         menu.soundBtn = Build.Btn("Sound", settings).Click(menu, "BtnFunctionPause", 1).GetComponent<Image>();
-        menu.shakeBtn = Build.Btn("Shake", settings).Click(menu, "BtnFunctionPause", 2).GetComponent<Image>();
         Button language = Build.Btn("BtnLanguage", settings);
         labels[5] = Build.Label("Label", language.transform, MenuLabels[5]);
         Build.Btn("BtnExit", settings).Click(menu, "EndGame");
@@ -203,7 +202,6 @@ public static class Menu
         levels.title = Build.Label("Title", mission);
         levels.des = Build.Label("Description", mission);
         levels.desT = Missions;
-        levels.titleT = new[] { "Defence", "Control points", "Survival" };
         Transform difficulty = Build.Ui("Difficulty", mission).transform;
         levels.btnMis = Enumerable.Range(0, 3).Select(i =>
         {

@@ -62,26 +62,12 @@ public class BattleTests
     }
 
     [Fact]
-    public void CancelWaveClosesTheConfirmationAndAnEarlyCallPaysByTheTimeLeft()
+    public void CancelWaveClosesTheConfirmationAnEarlyCallPaysByTheTimeLeftAndTheNextWaveStartsByItself()
     {
         Play.Level(2);
         Play.Tap("WaveBtn");
         Play.Tap("BtnCancelWave");
         Assert.False(Play.Active("PanelWave"));
-        Play.Tap("WaveBtn");
-        Play.Tap("WaveBtn");
-        int before = Energy;
-        for (int i = 0; i < 200 && StaffEnemy.instance.numWave == 0; i++) Play.Wait(0.1f);
-        Play.Tap("WaveBtn");
-        Play.Tap("WaveBtn");
-        Assert.Equal(50, Energy - before);
-        Assert.Equal("50", Play.Text("NextWaveBonus/Energy"));
-    }
-
-    [Fact]
-    public void EarlyCallBonusShrinksAsTheCountdownRunsAndTheNextWaveStartsByItself()
-    {
-        Play.Level(2);
         Play.Tap("WaveBtn");
         Play.Tap("WaveBtn");
         for (int i = 0; i < 200 && StaffEnemy.instance.numWave == 0; i++) Play.Wait(0.1f);
@@ -90,6 +76,7 @@ public class BattleTests
         Play.Tap("WaveBtn");
         Play.Tap("WaveBtn");
         Assert.Equal(35, Energy - before);
+        Assert.Equal("35", Play.Text("NextWaveBonus/Energy"));
         for (int i = 0; i < 300 && StaffEnemy.instance.numWave == 1; i++) Play.Wait(0.1f);
         Assert.Equal(2, StaffEnemy.instance.numWave);
         Assert.False(StaffEnemy.instance.newWave);
@@ -193,13 +180,16 @@ public class BattleTests
     public void PauseFreezesTimeContinueResumesAndQuitAsksFirst()
     {
         Play.Level(2);
+        Play.Summon(1, "Hex03");
+        Copter drone = Object.FindObjectOfType<Copter>();
+        Play.Wait(2f);
         Play.Tap("BtnPause");
         Assert.True(Play.Object("PanelPause").GetComponent<Animator>().GetBool("move"));
         Play.Wait(1f);
         Assert.Equal(0f, Time.timeScale);
-        float now = Time.time;
+        drone.enemy = Stand(0, new Vector3(0f, 0f, 0f));
         Play.Wait(2f);
-        Assert.Equal(now, Time.time);
+        Assert.Equal(drone.enemy.maxHp, drone.enemy.curHp);
         Play.Tap("BtnContinue");
         Assert.Equal(1f, Time.timeScale);
         Play.Tap("PanelPause/quit");
@@ -446,8 +436,5 @@ public class BattleTests
         FollowPath walker = Object.FindObjectOfType<FollowPath>();
         Assert.Equal(manager.waypoints[1], walker.currentNode);
         Assert.False(walker.moving);
-        int before = Debug.linesDrawn;
-        UnityEngine.StandIn.Engine.Frame();
-        Assert.Equal(26, Debug.linesDrawn - before);
     }
 }

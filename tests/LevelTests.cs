@@ -171,6 +171,23 @@ public class LevelTests
         Assert.Equal(20, Energy);
         Play.Tap("BtnCloseTech");
         Assert.False(Play.Active("TechPanel"));
+
+        Play.Level(1, 0, ("numAccessUpgrCart0/0", 2));
+        mg = Play.Summon(0, "Hex03");
+        Play.Tap("BtnTech");
+        Play.Tap("Unit0");
+        for (int i = 0; i < 3; i++)
+        {
+            Play.Tap("Upgrade0");
+            Play.Tap("Upgrade0");
+            Play.Wait(0.1f);
+        }
+        Assert.Equal(3, OverallTechCannon.instance.vhUpgr[0].upgrade[0].lvl);
+        Assert.Equal(TypeDamage.laser, mg.typeDamage);
+        Play.Tap("BtnCloseTech");
+        Play.Tap("BtnTech");
+        Play.Tap("Unit0");
+        Assert.True(Play.Active("TechPanel"));
     }
 
     [Fact]
@@ -217,6 +234,9 @@ public class LevelTests
         Assert.Equal(1, GameMenu.instance.sh);
         Play.Summon(0, "Hex03");
         Assert.Equal(EZCameraShake.CameraShakeState.Inactive, EZCameraShake.CameraShaker.Instance.State);
+        Play.Tap("BtnPause");
+        Play.Tap("PanelPause/Shake");
+        Assert.Equal("yes", PlayerPrefs.GetString("shake"));
         string output = Play.Output(() =>
         {
             Host.Drag(-5f, 1f);

@@ -97,10 +97,9 @@ public class MenuTests
         Assert.True(music.isPlaying || Object.FindObjectOfType<AudioManager>().sound[1].source.isPlaying);
         Play.Tap("PanelSettings/Music");
         Play.Tap("PanelSettings/Sound");
-        Play.Tap("PanelSettings/Shake");
+        Assert.Null(Host.Find("PanelSettings/Shake"));
         Assert.Equal("no", PlayerPrefs.GetString("music"));
         Assert.Equal("no", PlayerPrefs.GetString("sound"));
-        Assert.Equal("no", PlayerPrefs.GetString("shake"));
         Assert.False(Object.FindObjectOfType<AudioManager>().sound[1].source.isPlaying);
 
         Play.Restart();
@@ -231,6 +230,7 @@ public class MenuTests
         Assert.Contains("Ad shown: rewardedVideo (Finished)", output);
         Play.Wait(1.5f);
         Assert.Equal("3500", Play.Text("Top/Coins"));
+        Assert.Equal(1f, AudioListener.volume);
         Play.Restart();
         Play.Wait(1f);
         Assert.Equal("3500", Play.Text("Top/Coins"));

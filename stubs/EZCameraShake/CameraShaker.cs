@@ -11,11 +11,9 @@ namespace EZCameraShake
     {
         public static CameraShaker Instance;
 
-        public Vector3 restPositionOffset = Vector3.zero;
-
         class Shake
         {
-            public float magnitude, roughness, fadeIn, fadeOut, fade, tick;
+            public float magnitude, fadeIn, fadeOut, fade;
             public CameraShakeState state;
         }
 
@@ -35,7 +33,7 @@ namespace EZCameraShake
         public void ShakeOnce(float magnitude, float roughness, float fadeInTime, float fadeOutTime)
         {
             if (shakes.Count == 0) rest = transform.localPosition;
-            shakes.Add(new Shake { magnitude = magnitude, roughness = roughness, fadeIn = fadeInTime, fadeOut = fadeOutTime,
+            shakes.Add(new Shake { magnitude = magnitude, fadeIn = fadeInTime, fadeOut = fadeOutTime,
                 state = fadeInTime > 0f ? CameraShakeState.FadingIn : CameraShakeState.FadingOut, fade = fadeInTime > 0f ? 0f : 1f });
         }
 
@@ -57,10 +55,9 @@ namespace EZCameraShake
                     if (s.fade <= 0f) { s.fade = 0f; s.state = CameraShakeState.Inactive; }
                 }
                 if (s.state == CameraShakeState.Inactive) { shakes.RemoveAt(i); continue; }
-                s.tick += Time.deltaTime * s.roughness;
                 offset += Random.insideUnitSphere * (s.magnitude * s.fade * 0.1f);
             }
-            transform.localPosition = rest + restPositionOffset + offset;
+            transform.localPosition = rest + offset;
             if (shakes.Count == 0) transform.localPosition = rest;
         }
     }

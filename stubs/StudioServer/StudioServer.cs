@@ -103,7 +103,7 @@ public class StudioServer : IDisposable
     /// <summary>dotnet run --project stubs/StudioServer -- [port] [clock shift in minutes] [new-game link]</summary>
     public static void Main(string[] args)
     {
-        int port = args.Length > 0 ? int.Parse(args[0]) : int.TryParse(Environment.GetEnvironmentVariable("STUDIO_SERVER_PORT"), out int p) ? p : 8642;
+        int port = args.Length > 0 ? int.Parse(args[0]) : 8642;
         using var server = new StudioServer(port)
         {
             ClockShiftMinutes = args.Length > 1 ? double.Parse(args[1], CultureInfo.InvariantCulture) : 0,

@@ -53,10 +53,9 @@ namespace UnityEngine
     public class SpriteRenderer : Component
     {
         public Color color = Color.white;
-        public Sprite sprite;
     }
 
-    public enum ForceMode { Force, Acceleration, Impulse, VelocityChange }
+    public enum ForceMode { Impulse }
 
     /// <summary>Keeps its state; there is no physics simulation.</summary>
     public class Rigidbody : Component
@@ -65,12 +64,7 @@ namespace UnityEngine
         public float mass = 1f;
         public Vector3 velocity;
 
-        public void AddForce(Vector3 force, ForceMode mode)
-        {
-            if (mode == ForceMode.Impulse) velocity += force / mass;
-            else if (mode == ForceMode.VelocityChange) velocity += force;
-            else velocity += force / (mode == ForceMode.Force ? mass : 1f) * Time.fixedDeltaTime;
-        }
+        public void AddForce(Vector3 force, ForceMode mode) => velocity += force / mass;
     }
 
     public class Camera : Behaviour

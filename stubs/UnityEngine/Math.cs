@@ -13,7 +13,6 @@ namespace UnityEngine
         public Vector2(float x, float y) { this.x = x; this.y = y; }
 
         public static implicit operator Vector3(Vector2 v) => new Vector3(v.x, v.y, 0f);
-        public static implicit operator Vector2(Vector3 v) => new Vector2(v.x, v.y);
         public override string ToString() => $"({Vector3.F(x)}, {Vector3.F(y)})";
     }
 
@@ -69,7 +68,6 @@ namespace UnityEngine
         public static Vector3 operator -(Vector3 a, Vector3 b) => new Vector3(a.x - b.x, a.y - b.y, a.z - b.z);
         public static Vector3 operator -(Vector3 a) => new Vector3(-a.x, -a.y, -a.z);
         public static Vector3 operator *(Vector3 a, float d) => new Vector3(a.x * d, a.y * d, a.z * d);
-        public static Vector3 operator *(float d, Vector3 a) => new Vector3(a.x * d, a.y * d, a.z * d);
         public static Vector3 operator /(Vector3 a, float d) => new Vector3(a.x / d, a.y / d, a.z / d);
 
         internal static string F(float v) => v.ToString("0.0", System.Globalization.CultureInfo.InvariantCulture);
@@ -236,9 +234,6 @@ namespace UnityEngine
             float d = (float)(radians * Mathf.Rad2Deg) % 360f;
             return d < 0f ? d + 360f : d;
         }
-
-        public override string ToString() =>
-            $"({x.ToString("0.00000", System.Globalization.CultureInfo.InvariantCulture)}, {y.ToString("0.00000", System.Globalization.CultureInfo.InvariantCulture)}, {z.ToString("0.00000", System.Globalization.CultureInfo.InvariantCulture)}, {w.ToString("0.00000", System.Globalization.CultureInfo.InvariantCulture)})";
     }
 
     [Serializable]
@@ -336,10 +331,9 @@ namespace UnityEngine
         public static void Log(object message) => Console.WriteLine(message?.ToString() ?? "Null");
         public static void LogError(object message) => Console.WriteLine("Error: " + (message?.ToString() ?? "Null"));
 
-        /// <summary>There is no renderer, so debug lines are not drawn; the count tells that a frame asked for them.</summary>
-        public static int linesDrawn;
-        public static void DrawRay(Vector3 start, Vector3 dir) => linesDrawn++;
-        public static void DrawLine(Vector3 start, Vector3 end) => linesDrawn++;
+        /// <summary>Debug lines show only in the editor; outside it nothing is drawn.</summary>
+        public static void DrawRay(Vector3 start, Vector3 dir) { }
+        public static void DrawLine(Vector3 start, Vector3 end) { }
     }
 
     /// <summary>Gizmos are editor drawings; with no editor nothing is drawn.</summary>

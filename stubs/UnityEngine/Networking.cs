@@ -39,7 +39,7 @@ namespace UnityEngine.StandIn
             {
                 if (!url.StartsWith("http://") && !url.StartsWith("https://"))
                 {
-                    string path = url.Replace("jar:file://", "").Replace("file://", "");
+                    string path = url.Replace("file://", "");
                     return File.Exists(path) ? new Result { data = File.ReadAllBytes(path) } : new Result { error = "Couldn't open file " + path };
                 }
                 if (Settings.StudioServer == "") return new Result { error = Offline };
@@ -191,7 +191,7 @@ namespace UnityEngine.Advertisements
         public Action<ShowResult> resultCallback { get; set; }
     }
 
-    /// <summary>Stand-in of the ad service: StandIn.Settings says whether an ad is ready and how it ends.</summary>
+    /// <summary>Stand-in of the ad service: StandIn.Settings says whether an ad is ready and how it ends; it closes on the next frame.</summary>
     public static class Advertisement
     {
         public static bool IsReady(string placementId) => Settings.AdReady;
@@ -199,7 +199,8 @@ namespace UnityEngine.Advertisements
         public static void Show(string placementId, ShowOptions showOptions)
         {
             Console.WriteLine($"Ad shown: {placementId} ({Settings.AdResult})");
-            showOptions?.resultCallback?.Invoke(Settings.AdResult);
+            ShowResult result = Settings.AdResult;
+            Engine.Tap(() => showOptions?.resultCallback?.Invoke(result));
         }
     }
 }

@@ -45,19 +45,16 @@ namespace UnityEngine
         public static T[] FindObjectsOfType<T>() where T : Object => Engine.FindAll<T>().ToArray();
 
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object =>
-            (T)Engine.Instantiate(original, null, false, position, rotation);
+            (T)Engine.Instantiate(original, null, position, rotation);
 
         public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object =>
-            (T)Engine.Instantiate(original, parent, worldPositionStays, null, null);
-
-        public static T Instantiate<T>(T original, Transform parent) where T : Object =>
-            (T)Engine.Instantiate(original, parent, false, null, null);
+            (T)Engine.Instantiate(original, parent, null, null);
 
         public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) =>
-            Engine.Instantiate(original, null, false, position, rotation);
+            Engine.Instantiate(original, null, position, rotation);
 
         public static Object Instantiate(Object original, Transform parent) =>
-            Engine.Instantiate(original, parent, false, null, null);
+            Engine.Instantiate(original, parent, null, null);
     }
 
     public sealed class GameObject : Object
@@ -69,8 +66,6 @@ namespace UnityEngine
 
         public string tag = "Untagged";
         public int layer;
-
-        public GameObject() : this("New Game Object") { }
 
         public GameObject(string name, params Type[] components)
         {
@@ -131,8 +126,6 @@ namespace UnityEngine
                 if (type.IsInstanceOfType(c) && !c.destroyed) return c;
             return null;
         }
-
-        internal IEnumerable<Component> Components => components;
 
         /// <summary>Active objects only, by name or by a path of names joined with '/'.</summary>
         public static GameObject Find(string name) => Engine.FindGameObject(name);
@@ -205,11 +198,9 @@ namespace UnityEngine
             set => localRotationValue = parentValue == null ? value : Quaternion.Inverse(parentValue.rotation) * value;
         }
 
-        public Vector3 eulerAngles => rotation.eulerAngles;
         public Vector3 localEulerAngles => localRotationValue.eulerAngles;
         public Vector3 forward => rotation * Vector3.forward;
         public Vector3 up => rotation * Vector3.up;
-        public Vector3 right => rotation * Vector3.right;
 
         public Vector3 TransformPoint(Vector3 local) => position + rotation * Vector3.Scale(lossyScale, local);
 
@@ -267,7 +258,6 @@ namespace UnityEngine
     {
         public Vector2 anchoredPosition
         {
-            get => localPosition;
             set => localPosition = new Vector3(value.x, value.y, localPosition.z);
         }
     }

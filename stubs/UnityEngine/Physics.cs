@@ -10,7 +10,6 @@ namespace UnityEngine
     {
         [SerializeField] bool m_Enabled = true;
         public bool enabled { get => m_Enabled; set => m_Enabled = value; }
-        public bool isTrigger;
 
         internal abstract Vector3 ClosestPoint(Vector3 point);
         internal abstract bool Raycast(Vector3 origin, Vector3 direction, out float distance);
@@ -111,9 +110,6 @@ namespace UnityEngine
     public struct RaycastHit
     {
         public Vector3 point { get; internal set; }
-        public float distance { get; internal set; }
-        public Collider collider { get; internal set; }
-        public Transform transform => collider != null ? collider.transform : null;
     }
 
     public static class Physics
@@ -166,7 +162,7 @@ namespace UnityEngine
                 {
                     best = d;
                     any = true;
-                    hitInfo = new RaycastHit { point = origin + dir * d, distance = d, collider = c };
+                    hitInfo = new RaycastHit { point = origin + dir * d };
                 }
             }
             return any;

@@ -14,9 +14,7 @@ namespace UnityEngine
     {
         internal static float deltaTimeValue;
         public static float deltaTime => deltaTimeValue;
-        public static float fixedDeltaTime => Engine.FrameStep;
         public static float time => (float)Engine.time;
-        public static int frameCount => Engine.frameCount;
 
         public static float timeScale
         {
@@ -25,29 +23,19 @@ namespace UnityEngine
         }
     }
 
-    public enum KeyCode
-    {
-        None, Backspace, Tab, Return, Escape, Space,
-        Alpha0, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
-        A, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z
-    }
+    public enum KeyCode { Space, A, B }
 
     public struct Touch
     {
-        public Vector2 deltaPosition { get; set; }
+        public Vector2 deltaPosition { get; }
     }
 
     public static class Input
     {
         public static bool GetKeyDown(KeyCode key) => Engine.keysDown.Contains(key);
         public static Vector3 mousePosition => Engine.mousePosition;
-        public static int touchCount => Engine.touches.Count;
-
-        public static Touch GetTouch(int index)
-        {
-            if (index < 0 || index >= Engine.touches.Count) throw new ArgumentException("Index out of bounds.");
-            return Engine.touches[index];
-        }
+        /// <summary>There is no touch screen, so there are no touches.</summary>
+        public static Touch GetTouch(int index) => throw new ArgumentException("Index out of bounds.");
     }
 
     public static class PlayerPrefs
@@ -100,7 +88,7 @@ namespace UnityEngine
         }
     }
 
-    public enum SystemLanguage { Belarusian = 2, English = 10, Russian = 30, Ukrainian = 39, Unknown = 42 }
+    public enum SystemLanguage { Belarusian = 2, English = 10, Russian = 30, Ukrainian = 39 }
 
     public enum RuntimePlatform { WindowsEditor = 7, Android = 11 }
 
@@ -153,7 +141,6 @@ namespace UnityEngine
             try { return JsonSerializer.Deserialize<T>(json, options); }
             catch (JsonException e) { throw new ArgumentException("JSON parse error: " + e.Message); }
         }
-        public static string ToJson(object obj) => JsonSerializer.Serialize(obj, obj.GetType(), options);
     }
 
     [AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }

@@ -147,10 +147,6 @@ namespace UnityEngine.Events
     public class UnityEvent
     {
         public List<PersistentCall> calls = new List<PersistentCall>();
-        readonly List<Action> listeners = new List<Action>();
-
-        public void AddListener(Action call) => listeners.Add(call);
-
         public void AddPersistent(Object target, string methodName) => calls.Add(new PersistentCall { target = target, methodName = methodName });
         public void AddPersistent(Object target, string methodName, Object argument) =>
             calls.Add(new PersistentCall { target = target, methodName = methodName, objectArgument = argument, mode = 1 });
@@ -163,12 +159,9 @@ namespace UnityEngine.Events
         public void AddPersistent(Object target, string methodName, bool argument) =>
             calls.Add(new PersistentCall { target = target, methodName = methodName, boolArgument = argument, mode = 5 });
 
-        public int Count => calls.Count + listeners.Count;
-
         public void Invoke()
         {
             foreach (PersistentCall c in calls.ToArray()) c.Invoke();
-            foreach (Action a in listeners.ToArray()) UnityEngine.StandIn.Engine.Guard(a);
         }
     }
 }

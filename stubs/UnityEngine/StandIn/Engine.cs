@@ -36,7 +36,6 @@ namespace UnityEngine.StandIn
         internal static int frameCount;
         internal static readonly HashSet<KeyCode> keysDown = new HashSet<KeyCode>();
         internal static Vector3 mousePosition;
-        internal static readonly List<Touch> touches = new List<Touch>();
 
         public static bool QuitRequested { get; internal set; }
 
@@ -57,7 +56,7 @@ namespace UnityEngine.StandIn
         {
             foreach (GameObject go in objects.ToArray()) DestroyNow(go);
             objects.Clear(); behaviours.Clear(); awakeQueue.Clear(); destroyQueue.Clear();
-            routines.Clear(); invokes.Clear(); scenes.Clear(); keysDown.Clear(); touches.Clear(); taps.Clear();
+            routines.Clear(); invokes.Clear(); scenes.Clear(); keysDown.Clear(); taps.Clear();
             WaitForNetwork();
             buildDepth = 0; pendingScene = null; pendingAsync = null;
             time = 0; timeScale = 1f; frameCount = 0; ActiveScene = "";
@@ -201,7 +200,7 @@ namespace UnityEngine.StandIn
 
         // ---------------------------------------------------------------- instantiate
 
-        internal static Object Instantiate(Object original, Transform parent, bool worldStays, Vector3? position, Quaternion? rotation)
+        internal static Object Instantiate(Object original, Transform parent, Vector3? position, Quaternion? rotation)
         {
             if (original is null || original.destroyed) throw new ArgumentException("The Object you want to instantiate is null.");
             GameObject source = original is Component comp ? comp.gameObject : (GameObject)original;
@@ -215,15 +214,7 @@ namespace UnityEngine.StandIn
                 foreach (var pair in map)
                     if (pair.Key is Component from && from is not Transform) Serializer.Copy(from, (Component)pair.Value, map);
                 Transform t = clone.transform;
-                if (parent != null)
-                {
-                    t.SetParent(parent, false);
-                    if (worldStays)
-                    {
-                        t.position = source.transform.position;
-                        t.rotation = source.transform.rotation;
-                    }
-                }
+                if (parent != null) t.SetParent(parent, false);
                 if (position.HasValue) t.position = position.Value;
                 if (rotation.HasValue) t.rotation = rotation.Value;
             }
@@ -429,10 +420,11 @@ namespace UnityEngine.StandIn
             Time.deltaTimeValue = FrameStep * timeScale;
 
             StartPass();
-            Each("FixedUpdate");
+            if (timeScale > 0f) Each("FixedUpdate");
             StartPass();
-            foreach (Action tap in taps.ToArray()) Guard(tap);
+            Action[] now = taps.ToArray();
             taps.Clear();
+            foreach (Action tap in now) Guard(tap);
             Each("Update");
             RunInvokes();
             RunRoutines();
@@ -489,7 +481,6 @@ namespace UnityEngine.StandIn
             }
             WaitForNetwork();
             keysDown.Clear();
-            touches.Clear();
             if (pendingAsync != null)
             {
                 pendingAsyncFrames++;
@@ -531,12 +522,11 @@ namespace UnityEngine.StandIn
             for (int i = 0; i < frames && !QuitRequested; i++) Frame();
         }
 
-        /// <summary>Runs the host's tap in the next frame's Update, where the event system would deliver it.</summary>
+        /// <summary>Runs the host's tap (or the ad's close) in the next frame's Update, where the event system would deliver it.</summary>
         public static void Tap(Action tap) => taps.Add(tap);
 
         public static void PressKey(KeyCode key) => keysDown.Add(key);
         public static void SetPointer(float x, float y) => mousePosition = new Vector3(x, y, 0f);
-        public static void Touch(Vector2 delta) => touches.Add(new Touch { deltaPosition = delta });
     }
 
     /// <summary>Finds a script's message method by name along the base-class chain, public or not.</summary>
