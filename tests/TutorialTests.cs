@@ -16,6 +16,16 @@ public class TutorialTests : IDisposable
 
     static int Step => ManagerTut.instance.tutStep;
 
+    /// <summary>Types the input from line played on, up to the line that starts with marker.</summary>
+    static void PlayUntil(string[] lines, ref int played, string marker)
+    {
+        while (played < lines.Length && !lines[played].StartsWith(marker))
+        {
+            string line = lines[played++];
+            Play.Output(() => Host.Execute(line));
+        }
+    }
+
     [Fact]
     public void ReadmeInputPlaysTheTutorialFromAFreshStartToItsEnd()
     {
@@ -23,24 +33,20 @@ public class TutorialTests : IDisposable
         Settings.StudioServer = server.Address;
         string[] lines = Input();
         int played = 0;
-        void PlayUntil(string marker)
-        {
-            while (played < lines.Length && !lines[played].StartsWith(marker)) Play.Output(() => Host.Execute(lines[played++]));
-        }
-        PlayUntil("# Level01");
+        PlayUntil(lines, ref played, "# Level01");
         Assert.Equal(5, PlayerPrefs.GetInt("Tut"));
         Assert.Equal("Level01", Play.Scene);
         Assert.Equal(5, Step);
-        PlayUntil("# won");
+        PlayUntil(lines, ref played, "# won");
         Assert.Equal(25, PlayerPrefs.GetInt("Tut"));
-        PlayUntil("# the second type");
+        PlayUntil(lines, ref played, "# the second type");
         Assert.Equal(4000 - 600, PlayerPrefs.GetInt("coins"));
         Assert.Equal(1, PlayerPrefs.GetInt("numAccessUpgrCart0/0"));
         Assert.Equal(1, PlayerPrefs.GetInt("numAccessUpgrCart0/2"));
-        PlayUntil("# the upgrade mode");
+        PlayUntil(lines, ref played, "# the upgrade mode");
         Assert.Equal(40, PlayerPrefs.GetInt("Tut"));
         Assert.Equal(1, StaffEnemy.instance.mission);
-        PlayUntil("show");
+        PlayUntil(lines, ref played, "show");
         Assert.Equal(70, Step);
         Assert.Equal("yes", PlayerPrefs.GetString("TutorialEnd"));
         Assert.Equal(10, PlayerPrefs.GetInt("boostHp"));
@@ -79,9 +85,10 @@ public class TutorialTests : IDisposable
         Assert.Equal(1, PlayerPrefs.GetInt("lastOpenFlag"));
         Assert.Equal(3, PlayerPrefs.GetInt("numLvl0"));
         Assert.Equal("Good Commander! Let's do an improvement for the towers.", Play.Text("PanelTutSms/Window/Text"));
+        // The input from the menu's first tap after the won battle (past "# won", its tap and its wait).
         string[] lines = Input();
-        int from = Array.FindIndex(lines, l => l.StartsWith("# won")) + 3;
-        foreach (string line in lines.Skip(from).TakeWhile(l => !l.StartsWith("# the second type"))) Play.Output(() => Host.Execute(line));
+        int played = Array.FindIndex(lines, l => l.StartsWith("# won")) + 3;
+        PlayUntil(lines, ref played, "# the second type");
         Assert.True(Step > 27);
         Assert.Equal(1, PlayerPrefs.GetInt("numAccessUpgrCart0/0"));
         Assert.Equal(1, PlayerPrefs.GetInt("numAccessUpgrCart0/2"));
