@@ -9,9 +9,12 @@ public static class Tutorial
     public static ManagerTut Menu(Transform canvas, ScrollRect map, ScrollRect pan1, ScrollRect pan3)
     {
         ManagerTut tut = Create(canvas);
+        tut.tower1 = Build.Go("Tower1", null, false);
+        tut.tower2 = Build.Go("Tower2", null, false);
         tut.map = map;
         tut.pan1 = pan1;
         tut.pan3 = pan3;
+        tut.pause = Build.Ui("PauseStub", canvas, false);
         return tut;
     }
 

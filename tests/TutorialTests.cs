@@ -16,14 +16,16 @@ public class TutorialTests : IDisposable
 
     static int Step => ManagerTut.instance.tutStep;
 
-    /// <summary>Types the input from line played on, up to the line that starts with marker.</summary>
-    static void PlayUntil(string[] lines, ref int played, string marker)
+    /// <summary>Types the input from line played on, up to the line that starts with marker; returns what the player printed.</summary>
+    static string PlayUntil(string[] lines, ref int played, string marker)
     {
+        string printed = "";
         while (played < lines.Length && !lines[played].StartsWith(marker))
         {
             string line = lines[played++];
-            Play.Output(() => Host.Execute(line));
+            printed += Play.Output(() => Host.Execute(line));
         }
+        return printed;
     }
 
     [Fact]
@@ -33,25 +35,26 @@ public class TutorialTests : IDisposable
         Settings.StudioServer = server.Address;
         string[] lines = Input();
         int played = 0;
-        PlayUntil(lines, ref played, "# Level01");
+        string printed = PlayUntil(lines, ref played, "# Level01");
         Assert.Equal(5, PlayerPrefs.GetInt("Tut"));
         Assert.Equal("Level01", Play.Scene);
         Assert.Equal(5, Step);
-        PlayUntil(lines, ref played, "# won");
+        printed += PlayUntil(lines, ref played, "# won");
         Assert.Equal(25, PlayerPrefs.GetInt("Tut"));
-        PlayUntil(lines, ref played, "# the second type");
+        printed += PlayUntil(lines, ref played, "# the second type");
         Assert.Equal(4000 - 600, PlayerPrefs.GetInt("coins"));
         Assert.Equal(1, PlayerPrefs.GetInt("numAccessUpgrCart0/0"));
         Assert.Equal(1, PlayerPrefs.GetInt("numAccessUpgrCart0/2"));
-        PlayUntil(lines, ref played, "# the upgrade mode");
+        printed += PlayUntil(lines, ref played, "# the upgrade mode");
         Assert.Equal(40, PlayerPrefs.GetInt("Tut"));
         Assert.Equal(1, StaffEnemy.instance.mission);
-        PlayUntil(lines, ref played, "show");
+        printed += PlayUntil(lines, ref played, "show");
         Assert.Equal(70, Step);
         Assert.Equal("yes", PlayerPrefs.GetString("TutorialEnd"));
         Assert.Equal(10, PlayerPrefs.GetInt("boostHp"));
         Assert.Equal(5, PlayerPrefs.GetInt("boostLaser"));
         Assert.Equal(5, PlayerPrefs.GetInt("boostEnergy"));
+        Assert.DoesNotContain("Exception", printed);
 
         Play.Restart();
         Play.Wait(1f);
