@@ -64,7 +64,7 @@ public class Bane : EnemyScript
         }
         for (int i = 0; i < obj.Length; i++) {
             TowersHp t = obj[i].GetComponent<TowersHp>();
-            t.Damage(dam, type);
+            t.Damage(curDam, type);
         }	
     }
 

@@ -40,7 +40,7 @@ public class Bul : EnemyScript
         Collider[] obj = Physics.OverlapSphere(pos.position, 4, mask);
         for (int i = 0; i < obj.Length; i++) {
             TowersHp t = obj[i].GetComponent<TowersHp>();
-            t.Damage(damage, typeDamage);
+            t.Damage(curDam, typeDamage);
         }
     }
 }

@@ -28,6 +28,11 @@ public class CameraCtrl : MonoBehaviour, IBeginDragHandler, IDragHandler
 
 	private UnityEngine.SceneManagement.Scene scene;
 
+    void Update()
+    {
+        Shake();
+    }
+
     void Shake()
     {
         // Jitters around the position captured in Start until duration runs out, then restores

@@ -629,6 +629,7 @@ public class CannonType : MonoBehaviour {
         if (LevelData.instance.scrFollof == this)
         {
             RemoveTower();
+            return;
         }
         LevelData.instance.showRadius = this;
         LevelData.instance.scrFollof = this;

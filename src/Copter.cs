@@ -60,7 +60,7 @@ public class Copter : WeaponSystem {
         // Steering toward a point 5 above house, while always moving forward at a capped turn
         // rate, gives the circling path.
         dir = house.position + new Vector3(0,5,0) - copter.copter.position;
-        copter.copter.localRotation = Quaternion.RotateTowards(copter.copter.localRotation, Quaternion.LookRotation(dir), Time.deltaTime * copter.spin);
+        copter.copter.rotation = Quaternion.RotateTowards(copter.copter.rotation, Quaternion.LookRotation(dir), Time.deltaTime * copter.spin);
         copter.copter.Translate(0, 0, copter.speed * Time.deltaTime);
 		// fr keeps counting down without a target, so a shot can fire as soon as one is acquired.
 		fr -= Time.deltaTime;

@@ -21,10 +21,8 @@ public class Impuls : EnemyScript {
     {
         obj = Physics.OverlapSphere(transform.position, radiusBlast, mask);
 
-        if(obj.Length == 0)
-        {
-            aim = false;
-        }
+        // Each scan starts with no aim; only an uncamouflaged tower in range sets it.
+        aim = false;
 
         for(int i = 0; i < obj.Length; i++)
         {

@@ -369,7 +369,7 @@ public class LevelData : MonoBehaviour
         // Locked units and a second press on the already selected unit are ignored.
         if (!workBtn[num])
             return;
-        if (memoryRightBtn == num)
+        if (memoryRightBtn == num && !techBtn.btTechPush)
             return;
 
         // With the upgrade panel open, a unit press picks which unit to upgrade instead of

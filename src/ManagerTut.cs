@@ -216,7 +216,8 @@ public class ManagerTut : MonoBehaviour {
 			tutText.text = "Enemies of green color damage the area. Be carefully!";
 			hands.hand [2].SetActive (true);
 			nextBtn.SetActive (true);
-			// Freezes time 0.3 s after the message opens; step 12 restores timeScale to 1.
+			// Freezes time 0.3 s after the message opens, unless next was pressed first; step 12
+			// restores timeScale to 1.
 			StartCoroutine (Pause ());
 			break;
 		case 11:
@@ -657,7 +658,7 @@ public class ManagerTut : MonoBehaviour {
 	}
 	IEnumerator Pause(){
 		yield return new WaitForSeconds (0.3f);
-		Time.timeScale = 0;
+		if (tutStep == 10) Time.timeScale = 0;
 	}
 	/// <summary>
 	/// Marks cells 0 to n closed and cells above n open. Assumes hex has at least as many entries

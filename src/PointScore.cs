@@ -64,14 +64,16 @@ public class PointScore : MonoBehaviour
     /// </summary>
     IEnumerator ChangeColor(byte n)
     {
+        // CheckCapture stores the new owner right after this starts, so the previous one is kept here.
+        byte last = memoryCol;
         CapturePointScore(n);
         yield return sc1;
-        CapturePointScore(memoryCol);
+        CapturePointScore(last);
         yield return sc2;
         CapturePointScore(n);
 
         yield return sc1;
-        CapturePointScore(memoryCol);
+        CapturePointScore(last);
         yield return sc2;
         CapturePointScore(n);
 

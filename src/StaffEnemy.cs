@@ -274,6 +274,10 @@ public class StaffEnemy : MonoBehaviour
         {
             if (a < scr.Length)
             {
+                // Slot a is cleared first and a spawner with enemies fills packed slot n (n <= a),
+                // so no slot after the packed ones keeps an earlier wave's enemy.
+                wave.imgEnemy[a].sprite = wave.spriteNone;
+                wave.qEnemy[a].text = string.Empty;
                 if (scr[a].countInWave[numWave] > 0)
                 {
                     wave.imgEnemy[n].sprite = scr[a].sprite;
@@ -281,11 +285,6 @@ public class StaffEnemy : MonoBehaviour
                     if (mission == 2)
                         wave.qEnemy[n].text = "x?";
                     n += 1;
-                }
-                else
-                {
-                    wave.imgEnemy[n].sprite = wave.spriteNone;
-                    wave.qEnemy[n].text = string.Empty;
                 }
             }
             else

@@ -317,15 +317,14 @@ public class SystemInLevel : MonoBehaviour
         float sumGlob = economy.money;
         float minus = 0;
 
-        // The coin animation step depends on the reward size. A reward of 15000 or more keeps
-        // minus at 0, and the loop below would then never end.
+        // The coin animation step depends on the reward size; 8000 and more count in steps of 300.
         if(sum < 1500) 
             minus = 50;
         else if (sum < 4000 && sum >= 1500)
             minus = 100;
         else if (sum < 8000 && sum >= 4000)
             minus = 200;
-        else if (sum < 15000 && sum >= 8000)
+        else if (sum >= 8000)
             minus = 300;
         
 
@@ -370,9 +369,8 @@ public class SystemInLevel : MonoBehaviour
     }
     public void ToMenu()
     {
-        // While the tutorial is unfinished, the menu is opened here, and CallAds may still run
-        // after it.
-        if(PlayerPrefs.GetString("TutorialEnd") != "yes") GameMenu.instance.ToMenu();
+        // While the tutorial is unfinished, the menu is opened here, with no ad.
+        if(PlayerPrefs.GetString("TutorialEnd") != "yes") { GameMenu.instance.ToMenu(); return; }
 
         // If an ad is shown, LastAction is expected to finish the navigation once the ad ends.
         if(CallAds(0, 0)) return;
@@ -529,7 +527,8 @@ public class SystemInLevel : MonoBehaviour
         if(btn == 6 && upgr > 1) return false;
 
         cost = (int)Cost(btn, upgr, (int)OverallTechCannon.instance.vhUpgr[btn].upgrade[upgr].lvl); //tower cost
-        if(cost > economy.energy) return false;
+        // Cost gives 0 past the upgrade's cap, so a price of 0 is refused too.
+        if(cost > economy.energy || cost == 0) return false;
 
         return true;
     }
@@ -537,7 +536,7 @@ public class SystemInLevel : MonoBehaviour
     {
         float cost = 0;
         // Upgrade 0 is capped at level 4 and upgrade 1 at level 2, whatever the array length. Past
-        // the cap the price is 0, which CheckEnergy would treat as affordable.
+        // the cap the price is 0, which CheckEnergy refuses.
         if(OverallTechCannon.instance.vhUpgr[btn].upgrade[upgr].lvl < 4 && upgr == 0 ||
         OverallTechCannon.instance.vhUpgr[btn].upgrade[upgr].lvl < 2 && upgr == 1 ||
         OverallTechCannon.instance.vhUpgr[btn].upgrade[upgr].lvl < OverallTechCannon.instance.vhUpgr[btn].upgrade[upgr].cost.Length && upgr == 2 ||

@@ -151,11 +151,13 @@ public class Veh04 : CannonType
 
     /// <summary>
     /// Subtracts the bonus from every tracked tower but keeps the list. Callers clear it if needed.
+    /// A tower destroyed since the last scan has nothing to give back and is skipped.
     /// </summary>
     private void Minus()
     {
         for (int i = 0; i < mem.Count; i++)
         {
+            if (mem[i] == null) continue;
             TowersHp t = mem[i].GetComponent<TowersHp>();
 
             if (addHp > 0)

@@ -65,6 +65,7 @@ public class BattleTests
     public void CancelWaveClosesTheConfirmationAnEarlyCallPaysByTheTimeLeftAndTheNextWaveStartsByItself()
     {
         Play.Level(2);
+        Play.Object("Mission0/Spawner0Roach").GetComponent<CreateEnemy>().countInWave[2] = 0;
         Play.Tap("WaveBtn");
         Play.Tap("BtnCancelWave");
         Assert.False(Play.Active("PanelWave"));
@@ -79,6 +80,8 @@ public class BattleTests
         Assert.Equal("35", Play.Text("NextWaveBonus/Energy"));
         for (int i = 0; i < 300 && StaffEnemy.instance.numWave == 1; i++) Play.Wait(0.1f);
         Assert.Equal(2, StaffEnemy.instance.numWave);
+        Assert.Equal("x3", Play.Text("Preview/Enemy0/Count"));
+        Assert.Equal("", Play.Text("Preview/Enemy1/Count"));
         Assert.False(StaffEnemy.instance.newWave);
         Play.Wait(11f);
         Assert.True(StaffEnemy.instance.newWave);
@@ -281,6 +284,13 @@ public class BattleTests
         Play.Key("B");
         Play.Wait(8f);
         Assert.Equal(3100, PlayerPrefs.GetInt("coins"));
+
+        Play.Level(2);
+        SystemInLevel.instance.economy.priceVictoryLvl = 16000;
+        Play.Key("B");
+        Play.Wait(8f);
+        Assert.Equal(3000 + 16000, PlayerPrefs.GetInt("coins"));
+        Assert.True(Play.Object("Victory/BtnMenu").GetComponent<Button>().interactable);
     }
 
     [Fact]
@@ -403,7 +413,7 @@ public class BattleTests
     }
 
     [Fact]
-    public void BrainBoostsTheNextShotsOfEnemiesAroundIt()
+    public void BrainBoostsTheNextShotsOfEnemiesAroundItAndABoostedShotHitsAQuarterHarder()
     {
         Play.Level(4);
         EnemyScript brain = Stand(1, new Vector3(0f, 0f, 0f));
@@ -412,6 +422,15 @@ public class BattleTests
         Play.Wait(5f);
         Assert.True(Field<byte>(zerg, "shot") > 0);
         Assert.Equal(0, Field<byte>(brain, "shot"));
+
+        Play.Level(6);
+        CannonType tower = Play.Summon(0, "Hex03");
+        EnemyScript bul = Stand(1, Level.HexPosition(2) - new Vector3(0f, 0f, 3f));
+        Assert.IsType<Bul>(bul);
+        bul.IncreaseDamage();
+        float before = tower.hpScr.curHp;
+        Play.Wait(2.5f);
+        Assert.Equal(before - bul.damage * 1.25f, tower.hpScr.curHp, 3);
     }
 
     [Fact]

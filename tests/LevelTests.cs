@@ -116,14 +116,19 @@ public class LevelTests
     {
         Play.Level(2);
         SystemInLevel.instance.economy.energy = 1000;
-        CannonType mg = Play.Summon(0, "Hex01");
+        CannonType lost = Play.Summon(0, "Hex01");
+        CannonType mg = Play.Summon(0, "Hex05");
         CannonType assist = Play.Summon(3, "Hex03");
         Play.Wait(1f);
         Assert.Equal(120f, mg.hpScr.maxHp);
         Assert.Equal(30f, mg.hpScr.maxShield);
         Play.Tap("Hex03/Launch/Veh04(Clone)");
+        lost.hpScr.Damage(1000f, TypeDamage.bullet);
+        Play.Wait(0.04f);
+        Assert.False(lost);
         Play.Tap("Hex03/Launch/Veh04(Clone)");
         Play.Wait(0.1f);
+        Assert.False(assist);
         Assert.Equal(100f, mg.hpScr.maxHp);
         Assert.Equal(20f, mg.hpScr.maxShield);
     }
@@ -139,6 +144,7 @@ public class LevelTests
         Assert.Equal(100, Energy);
         Play.Tap("Hex03/Launch/Veh03(Clone)");
         Assert.Equal(140, Energy);
+        Assert.False(LevelData.instance.btnTower);
         Assert.False(LevelData.instance.hex[2].scrHex.close);
         Assert.Equal(0, Play.Object("Hex03/Launch").transform.childCount);
     }
@@ -234,6 +240,14 @@ public class LevelTests
         Assert.Equal(1, GameMenu.instance.sh);
         Play.Summon(0, "Hex03");
         Assert.Equal(EZCameraShake.CameraShakeState.Inactive, EZCameraShake.CameraShaker.Instance.State);
+        Transform camera = Object.FindObjectOfType<CameraCtrl>().transform;
+        Vector3 rest = camera.localPosition;
+        CameraCtrl.shake = true;
+        Play.Wait(0.1f);
+        Assert.NotEqual(rest, camera.localPosition);
+        Play.Wait(1f);
+        Assert.False(CameraCtrl.shake);
+        Assert.Equal(rest, camera.localPosition);
         Play.Tap("BtnPause");
         Play.Tap("PanelPause/Shake");
         Assert.Equal("yes", PlayerPrefs.GetString("shake"));
@@ -244,6 +258,24 @@ public class LevelTests
         });
         Assert.Contains("left", output);
         Assert.Contains("up", output);
+    }
+
+    [Fact]
+    public void DroneClimbsAndCirclesAboveItsVehicleWhenTheVehicleTurns()
+    {
+        Play.Level(2);
+        CannonType vehicle = Play.Summon(1, "Hex03");
+        vehicle.rotator.Rotate(new Vector3(0f, 180f, 0f));
+        Transform drone = Object.FindObjectOfType<Copter>().transform;
+        float farthest = 0f;
+        for (int i = 0; i < 30; i++)
+        {
+            Play.Wait(0.1f);
+            Vector3 away = drone.position - vehicle.transform.position;
+            farthest = System.Math.Max(farthest, (float)System.Math.Sqrt(away.x * away.x + away.z * away.z));
+        }
+        Assert.True(drone.localPosition.y >= 4.5f);
+        Assert.True(farthest < 10f, "the drone flew " + farthest + " away");
     }
 
     [Fact]

@@ -73,6 +73,14 @@ public class TutorialTests : IDisposable
         Assert.True(LevelData.instance.hex[2].scrHex.close);
         Assert.False(LevelData.instance.hex[3].scrHex.close);
         Assert.Equal("The enemy is on the way, build five towers.", Play.Text("PanelTutSms/Window/Text"));
+
+        // Step 10 freezes the game shortly after it opens; next pressed before that goes on unfrozen.
+        ManagerTut.instance.tutStep = 9;
+        ManagerTut.instance.NextTut();
+        Play.Tap("NextBtn");
+        Play.Wait(1f);
+        Assert.Equal(12, Step);
+        Assert.Equal(1f, Time.timeScale);
     }
 
     [Fact]
