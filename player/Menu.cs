@@ -168,7 +168,7 @@ public static class Menu
         for (int i = 0; i < 5; i++)
         {
             Button star = Build.Btn("Star" + i, stars).Click(menu, "StarRateUs", i);
-            star.GetComponent<Image>().color = Build.Rgb(0.3f, 0.3f, 0.3f);
+            star.GetComponent<Image>().color = menu.grey;
         }
         Build.Btn("BtnRate", rate).Click(menu, "OkRate");
         menu.ch = Build.Rgb(1f, 0.8f, 0.1f);

@@ -318,8 +318,8 @@ public class CartUpgrade : MonoBehaviour{
 		AudioManager.instance.Play ("Click1");
       	if (GameMenu.instance.coinsVal < cost) return;
 
-      	// Coins are deducted and saved before the remote time is fetched, so the payment is kept
-      	// even if SaveTime fails.
+      	// Coins are deducted and saved before the remote time is fetched; SaveTime gives them back
+      	// when the time server can't be reached.
       	GameMenu.instance.coinsVal -= cost;
     	PlayerPrefs.SetInt ("coins" , GameMenu.instance.coinsVal);
       	GameMenu.instance.splashLoad.SetActive (true);
@@ -371,8 +371,8 @@ public class CartUpgrade : MonoBehaviour{
     		minut = 0;
     	}
     	// Hours are turned into minutes, b is taken off, and the result is split back. For
-    	// example, 5h 20min gives 300 - 160 = 140, which becomes 2h 20min. b is then cleared, so
-    	// the day branch is skipped.
+    	// example, 5h 20min gives 300 - 160 = 140, which becomes 2h 20min. b keeps only what the
+    	// hours could not cover (1h 0min leaves 120), which the day branch then takes.
     	if (hour > 0) {
     		hour = hour * 60 - b;
     		while (hour >= 60) {
@@ -380,16 +380,17 @@ public class CartUpgrade : MonoBehaviour{
     			a++;
     		}
     		if (hour > 0) minut = hour;
+    		b = hour < 0 ? -hour : 0;
     		hour = a;
-    		a = b = 0;
+    		a = 0;
     	}
-    	// This runs only when no hours were left. One day is borrowed as 1440 minutes: 1d 0h 0min
-    	// gives 1440 - 180 = 1260, which becomes 0d 21h 0min.
+    	// This runs when the hours could not cover the cut. One day is borrowed as 1440 minutes:
+    	// 1d 0h 0min gives 1440 - 180 = 1260, which becomes 0d 21h 0min.
     	if (b > 0 && day > 0) {
     		float d = 24;
     		day--;
     		d = d * 60 - b;
-    		while (d > 60) {
+    		while (d >= 60) {
     			d -= 60;
     			a++;
     		}
@@ -520,6 +521,17 @@ public class CartUpgrade : MonoBehaviour{
 		yield return day;
 		yield return hour;
 		yield return minut;
+		// With no time the date can't be saved: a start not yet saved for this card gets its coins
+		// and its line back, and the cards are reloaded as saved.
+		if (year.error != null || month.error != null || day.error != null || hour.error != null || minut.error != null) {
+			if (PlayerPrefs.GetString ("nameCartUpgrade/" + numCart) != nameMemory) {
+				GameMenu.instance.coinsVal += cost;
+				PlayerPrefs.SetInt ("coins" , GameMenu.instance.coinsVal);
+				PlayerPrefs.SetString ("activeLine" + numCart, "0");
+			}
+			StartCoroutine (Renew ());
+			yield break;
+		}
 		// Each reply body must parse as a plain number; a reply that does not parse throws and
 		// MemoryDate is never reached.
 		float i = float.Parse (minut.text);

@@ -89,25 +89,25 @@ public class CheckUpgrade : MonoBehaviour
             if (nameCart[v] == null || nameCart[v] == string.Empty) continue;
             {
                 upgradeDone = false;
-                // Only a later year, month or day finishes the upgrade here; the comparisons do
-                // not require the higher fields to be equal.
+                // A later year finishes the upgrade here, and so does a later month or day when the
+                // higher fields are equal.
                 if (nowDate[4] > date[v].date[4])
                 {
                     print("upgrade done through year");
                     upgradeDone = true;
                 }
-                else if (nowDate[3] > date[v].date[3])
+                else if (nowDate[4] == date[v].date[4] && nowDate[3] > date[v].date[3])
                 {
                     print("upgrade done through month");
                     upgradeDone = true;
                 }
-                else if (nowDate[2] > date[v].date[2])
+                else if (nowDate[4] == date[v].date[4] && nowDate[3] == date[v].date[3] && nowDate[2] > date[v].date[2])
                 {
                     print("upgrade done through day");
                     upgradeDone = true;
                 }
-                // Hour decides only when the day is equal and the upgrade is not already done.
-                if (!upgradeDone && nowDate[2] == date[v].date[2] && nowDate[1] > date[v].date[1])
+                // Hour decides only when the date is equal and the upgrade is not already done.
+                if (!upgradeDone && nowDate[4] == date[v].date[4] && nowDate[3] == date[v].date[3] && nowDate[2] == date[v].date[2] && nowDate[1] > date[v].date[1])
                 {
                     upgradeDone = true;
                     print("upgrade done through hour");
@@ -178,13 +178,15 @@ public class CheckUpgrade : MonoBehaviour
 
     /// <summary>
     /// Borrows across fields like subtraction by hand: e.g. due 10h05, now 8h50 gives -45 min, so
-    /// 15 min and 1 hour.
+    /// 15 min and 1 hour. A due date in the next month adds the current month's days, counted as
+    /// CartUpgrade's MemoryDate counts them.
     /// </summary>
     public void LeftoverTimeToUpgrade(int e)
     {
         float i = date[e].date[0] - nowDate[0];
         float h = date[e].date[1] - nowDate[1];
         float d = date[e].date[2] - nowDate[2];
+        if (date[e].date[3] != nowDate[3]) d += nowDate[3] == 4 || nowDate[3] == 6 || nowDate[3] == 9 || nowDate[3] == 11 ? 30 : 31;
         print("need data" + date[e].date[2] + " /" + date[e].date[1] + " /" + date[e].date[0] + " / cur data " + nowDate[2] + " /" + nowDate[1] + " /" + nowDate[0]);
         for (int u = 0; u < 3; u++)
         {

@@ -64,8 +64,9 @@ public class GameLoader : MonoBehaviour
             float progress = async.progress / 0.9f;
             Progress(progress);
             yield return null;
-            // Each frame of loading starts another End coroutine, so several may wait at once and
-            // each hides the panel when it finishes.
+            // Each frame of loading restarts the one End coroutine, so only the newest load's End
+            // waits to hide the panel.
+            StopAllCoroutines();
             if (!menu)
             {
                 StartCoroutine(End());
@@ -107,7 +108,7 @@ public class GameLoader : MonoBehaviour
             Progress(progress);
             Debug.Log( "<color=yellow>Load menu start</color> " + progress);
             yield return null;
-            
+            StopAllCoroutines();
                 StartCoroutine(End(true));
             
         }
@@ -117,7 +118,7 @@ public class GameLoader : MonoBehaviour
     {
         Debug.Log("<color=yellow>Load menu end</color>");
         // The menu path does not wait for loadScene: the panel hides and music resumes a fixed 7
-        // seconds after each call.
+        // seconds after the load's last frame.
         yield return new WaitForSeconds(7f);
         if (PlayerPrefs.GetString("music") != "no" && AudioManager.instance.game)
         {

@@ -148,7 +148,7 @@ public class GameMenu : MonoBehaviour
     [HideInInspector]
     public byte sh;
 
-    private byte curCountBoost;
+    private int curCountBoost;
     private byte boost;
     private string txtB;
     private int notCoins;
@@ -185,10 +185,9 @@ public class GameMenu : MonoBehaviour
         // defaults above are written.
         CheckPause();
 
-        // A stored balance of 0 cannot be told apart from a missing key, so a player who spends
-        // down to zero is given 3000 coins again on the next Start. Gems work the same way with
-        // 10.
-        if (PlayerPrefs.GetInt("coins") > 0)
+        // Only a first start, with no saved balance, is given 3000 coins; gems work the same way
+        // with 10. A balance spent down to 0 stays 0.
+        if (PlayerPrefs.HasKey("coins"))
         {
             coinsVal = PlayerPrefs.GetInt("coins");
         }
@@ -197,7 +196,7 @@ public class GameMenu : MonoBehaviour
             coinsVal = 3000;
             PlayerPrefs.SetInt("coins", 3000);
         }
-        if (PlayerPrefs.GetInt("gems") > 0)
+        if (PlayerPrefs.HasKey("gems"))
         {
             gemsVal = PlayerPrefs.GetInt("gems");
         }
@@ -345,11 +344,10 @@ public class GameMenu : MonoBehaviour
     }
     public void StarRateUs(int n) {
         rate = n;
-        // Stars 0 to n are lit, with n zero-based. Stars above n are not reset to grey when a
-        // lower rating follows a higher one.
-        for (int i = 0; i <= n; i++)
+        // Stars 0 to n are lit, with n zero-based; the stars above n go back to grey.
+        for (int i = 0; i < starRateUs.Length; i++)
         {
-            starRateUs[i].color = Color.white;
+            starRateUs[i].color = i <= n ? Color.white : grey;
         }
     }
     public void OkRate() {
@@ -383,11 +381,11 @@ public class GameMenu : MonoBehaviour
     }
     /// <summary>
     /// The freeze waits half a second, letting the pause panel animation play before timeScale 0
-    /// halts it.
+    /// halts it. A panel closed by then (Continue) leaves the game running.
     /// </summary>
     private IEnumerator StopGame() {
         yield return new WaitForSeconds(0.5f);
-        Time.timeScale = 0;
+        if (panelPauseAnim.GetBool("move")) Time.timeScale = 0;
     }
 
     public void BtnContinue(Animator btn) {
@@ -395,7 +393,7 @@ public class GameMenu : MonoBehaviour
         AudioManager.instance.Play("Click2");
         panelPauseAnim.SetBool("move", false);
         // Resuming is immediate, unlike pausing. If Continue is pressed within 0.5 s of pausing,
-        // StopGame still sets timeScale to 0 afterwards.
+        // StopGame finds the panel closed and does not freeze.
         Time.timeScale = 1;
     }
 
@@ -466,7 +464,7 @@ public class GameMenu : MonoBehaviour
         if (PlayerPrefs.GetString("sound") == "no")
         {
             s = 1;
-            soundBtn.color = red;
+            if (soundBtn) soundBtn.color = red;
         }
       }
 
@@ -1404,10 +1402,8 @@ public class GameMenu : MonoBehaviour
         // amount rather than needAmountGem * costGem.
         int c = sum - coinsVal;
         notCoins = c;
-        // Integer division runs before rounding, so the result is truncated: a shortfall of 1400
-        // coins with costGem 500 gives 1400 / 500 = 2 gems, and 1400 is bought for 1000 coins'
-        // worth.
-        needAmountGem = Mathf.RoundToInt(c / costGem);
+        // Whole gems, rounded up: a shortfall of 1400 coins with costGem 500 costs 3 gems.
+        needAmountGem = Mathf.CeilToInt((float)c / costGem);
         // A shortfall under 500 coins, or zero or negative when the player already holds enough,
         // still costs at least one gem.
         if (needAmountGem <= 0)
@@ -1516,17 +1512,17 @@ public class GameMenu : MonoBehaviour
         {
             // curCountBoost and boost were set by Cost(who) just before this. The pack size is
             // added to the stored count, so buying x5 with 3 already stored saves 8.
-            curCountBoost += (byte)PlayerPrefs.GetInt("boostHp");
+            curCountBoost += PlayerPrefs.GetInt("boostHp");
                 PlayerPrefs.SetInt("boostHp", curCountBoost);
         }
         else if (boost == 1)
         {
-            curCountBoost += (byte)PlayerPrefs.GetInt("boostLaser");
+            curCountBoost += PlayerPrefs.GetInt("boostLaser");
             PlayerPrefs.SetInt("boostLaser", curCountBoost);
         }
         else if (boost == 2)
         {
-            curCountBoost += (byte)PlayerPrefs.GetInt("boostEnergy");
+            curCountBoost += PlayerPrefs.GetInt("boostEnergy");
             PlayerPrefs.SetInt("boostEnergy", curCountBoost);
         }
         CarnavalWheel();
@@ -1550,17 +1546,17 @@ public class GameMenu : MonoBehaviour
         AudioManager.instance.Play("Coin");
         if (b == 0)
         {
-            curCountBoost += (byte)PlayerPrefs.GetInt("boostHp");
+            curCountBoost += PlayerPrefs.GetInt("boostHp");
             PlayerPrefs.SetInt("boostHp", curCountBoost);
         }
         else if (b == 1)
         {
-            curCountBoost += (byte)PlayerPrefs.GetInt("boostLaser");
+            curCountBoost += PlayerPrefs.GetInt("boostLaser");
             PlayerPrefs.SetInt("boostLaser", curCountBoost);
         }
         else if (b == 2)
         {
-            curCountBoost += (byte)PlayerPrefs.GetInt("boostEnergy");
+            curCountBoost += PlayerPrefs.GetInt("boostEnergy");
             PlayerPrefs.SetInt("boostEnergy", curCountBoost);
         }
         CarnavalWheel();
@@ -1677,12 +1673,12 @@ public class GameMenu : MonoBehaviour
         }
     }
     /// <summary>
-    /// Seconds since local midnight, from 0 to 86399. The value restarts at midnight, so
-    /// comparisons across midnight go the wrong way.
+    /// Seconds since the start of the year, so a deadline holds across midnight (not across New
+    /// Year).
     /// </summary>
     private float GetTime()
     {
-        float b = 0f;
+        float b = System.DateTime.Now.DayOfYear * 86400f;
 
         b += System.DateTime.Now.Second;
 

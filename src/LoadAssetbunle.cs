@@ -119,7 +119,7 @@ string path = Application.persistentDataPath;
             // Dividing by 0.9 makes the bar read full at 90% downloaded. For example, 0.45 raw
             // progress shows as 0.5.
             float progress = web.downloadProgress/0.9f;
-            if(b_ != 2 || b_ != 3)
+            if(b_ != 2 && b_ != 3)
             {
                 GameLoader.instance.Progress(progress);
             }
@@ -127,9 +127,9 @@ string path = Application.persistentDataPath;
             yield return null;
         }
         // lvl is set again here because AddBundles may have changed it while the download was
-        // running. The bytes are written without checking web for an error.
+        // running. A failed download writes nothing, so the next start asks again.
         lvl = b;
-        File.WriteAllBytes(GetBundle(false), web.downloadHandler.data);
+        if (web.error == null) File.WriteAllBytes(GetBundle(false), web.downloadHandler.data);
         GameLoader.instance.ScreenForLoad(false);
     }
     public void CreateMap(Transform pos)

@@ -37,7 +37,7 @@ public class ShowAds : MonoBehaviour {
 		{
 			var options = new ShowOptions { resultCallback = HandleShowResult };
 			Advertisement.Show("rewardedVideo", options);
-			// Game audio is muted during the ad; Rew restores it only on Finished.
+			// Game audio is muted during the ad; HandleShowResult restores it whatever the result.
 			AudioListener.volume = 0;
 		}
 		else {
@@ -55,6 +55,9 @@ public class ShowAds : MonoBehaviour {
 	}
 
 	void HandleShowResult(ShowResult result) {
+		AudioListener.volume = 1;
+		// A research ad that pays nothing closes the splash its card opened.
+		if (block && result != ShowResult.Finished) GameMenu.instance.splashLoad.SetActive(false);
 		switch (result) {
 		case ShowResult.Finished:
 			Debug.Log ("The ad was successfully shown.");

@@ -183,6 +183,10 @@ public class BattleTests
     public void PauseFreezesTimeContinueResumesAndQuitAsksFirst()
     {
         Play.Level(2);
+        Play.Tap("BtnPause");
+        Play.Tap("BtnContinue");
+        Play.Wait(1f);
+        Assert.Equal(1f, Time.timeScale);
         Play.Summon(1, "Hex03");
         Copter drone = Object.FindObjectOfType<Copter>();
         Play.Wait(2f);
@@ -360,12 +364,12 @@ public class BattleTests
         Host.Execute("focus off");
         Play.Wait(1f);
         float deadline = PlayerPrefs.GetFloat("SysTime");
-        float now = DateTime.Now.Hour * 3600 + DateTime.Now.Minute * 60 + DateTime.Now.Second;
+        float now = DateTime.Now.DayOfYear * 86400f + DateTime.Now.Hour * 3600 + DateTime.Now.Minute * 60 + DateTime.Now.Second;
         Assert.InRange(deadline - now, 55f, 61f);
         Host.Execute("focus on");
         Play.Wait(1f);
         Assert.Equal("Level02", Play.Scene);
-        PlayerPrefs.SetFloat("SysTime", now - 1f);
+        PlayerPrefs.SetFloat("SysTime", now - 10f);
         Host.Execute("focus on");
         Play.Wait(2f);
         Assert.Equal("MainMenu", Play.Scene);

@@ -242,6 +242,8 @@ public class MenuTests
         Menu();
         UnityEngine.StandIn.Settings.AdResult = UnityEngine.Advertisements.ShowResult.Skipped;
         Play.Tap("BtnAdsCoins");
+        Play.Wait(0.1f);
+        Assert.Equal(1f, AudioListener.volume);
         UnityEngine.StandIn.Settings.AdResult = UnityEngine.Advertisements.ShowResult.Finished;
         UnityEngine.StandIn.Settings.AdReady = false;
         Play.Tap("BtnAdsWheel");

@@ -13,9 +13,9 @@ public class ResearchTests : IDisposable
 
     public void Dispose() => server.Dispose();
 
-    /// <summary>The server's clock reads today 10:10:30 now.</summary>
-    void ClockAtTen(double laterMinutes = 0) =>
-        server.ClockShiftMinutes = (DateTime.Today.AddHours(10).AddMinutes(10.5) - DateTime.Now).TotalMinutes + laterMinutes;
+    /// <summary>The server's clock reads 10:10:30 of the given day (today by default) now.</summary>
+    void ClockAtTen(double laterMinutes = 0, DateTime? day = null) =>
+        server.ClockShiftMinutes = ((day ?? DateTime.Today).AddHours(10).AddMinutes(10.5) - DateTime.Now).TotalMinutes + laterMinutes;
 
     void Menu(params (string key, object value)[] saved)
     {
@@ -112,6 +112,20 @@ public class ResearchTests : IDisposable
         OpenSet("0");
         Assert.Equal("6min", Play.Text("v0dam1(Clone)/Time/Text"));
         Assert.False(Play.Object("mech1Tut(Clone)").GetComponent<CartUpgrade>().btnWork);
+
+        // A one-day research started on the last day of a month is due on the 1st of the next.
+        DateTime monthEnd = new DateTime(DateTime.Today.Year + 1, 1, 31);
+        ClockAtTen(0, monthEnd);
+        Menu(("coins", 10000), ("numAccessUpgrCart0/0", 3));
+        OpenSet("0");
+        Play.Tap("v0mech4(Clone)");
+        Play.Wait(0.5f);
+        Assert.Equal(2f, PlayerPrefs.GetFloat("0/0/3month"));
+        ClockAtTen(4, monthEnd);
+        Restart();
+        OpenSet("0");
+        Assert.Equal(3, PlayerPrefs.GetInt("numAccessUpgrCart0/0"));
+        Assert.Equal(new[] { 56f, 23f, 0f }, CheckUpgrade.instance.date[0].leftoverDate);
     }
 
     [Fact]
@@ -130,6 +144,25 @@ public class ResearchTests : IDisposable
         Play.Wait(0.5f);
         Assert.Equal(3000, PlayerPrefs.GetInt("coins"));
         Assert.Equal("", PlayerPrefs.GetString("nameCartUpgrade/0"));
+        Assert.False(File.Exists(Path.Combine(Settings.DataPath, "a")));
+        Assert.False(Play.Active("LoadingScreen/Loading"));
+
+        // The clock is read to start the research, then the time server is lost before the due date is saved.
+        ClockAtTen();
+        Menu();
+        OpenSet("0");
+        Play.Tap("mech1Tut(Clone)");
+        Settings.StudioServer = "";
+        Play.Wait(3f);
+        Assert.Equal(3000, PlayerPrefs.GetInt("coins"));
+        Assert.Equal("3000", Play.Text("Top/Coins"));
+        Assert.False(Play.Active("SplashLoad"));
+        Assert.Equal("", PlayerPrefs.GetString("nameCartUpgrade/0"));
+        Settings.StudioServer = server.Address;
+        Play.Tap("mech1Tut(Clone)");
+        Play.Wait(0.5f);
+        Assert.Equal(2500, PlayerPrefs.GetInt("coins"));
+        Assert.Equal("0/0/0", PlayerPrefs.GetString("nameCartUpgrade/0"));
     }
 
     [Fact]
@@ -144,11 +177,18 @@ public class ResearchTests : IDisposable
         Assert.Equal("-3 hours", Play.Text("v0mech4(Clone)/Minus/Text"));
         Play.Tap("v0mech4(Clone)/Minus");
         Play.Wait(0.5f);
-        Assert.Equal(20f, PlayerPrefs.GetFloat("0/0/3minusHour"));
-        Assert.Equal(60f, PlayerPrefs.GetFloat("0/0/3minusMinut"));
+        Assert.Equal(21f, PlayerPrefs.GetFloat("0/0/3minusHour"));
+        Assert.Equal(0f, PlayerPrefs.GetFloat("0/0/3minusMinut"));
         Assert.Equal(7f, PlayerPrefs.GetFloat("0/0/3hour"));
         Assert.Equal(10f, PlayerPrefs.GetFloat("0/0/3min"));
         Assert.False(Play.Active("SplashLoad"));
+
+        Settings.AdResult = UnityEngine.Advertisements.ShowResult.Skipped;
+        Play.Tap("v0mech4(Clone)/Minus");
+        Play.Wait(0.5f);
+        Assert.False(Play.Active("SplashLoad"));
+        Assert.Equal(1f, AudioListener.volume);
+        Assert.Equal(7f, PlayerPrefs.GetFloat("0/0/3hour"));
 
         Settings.AdReady = false;
         Play.Tap("v0mech4(Clone)/Minus");
@@ -179,13 +219,22 @@ public class ResearchTests : IDisposable
     public void WithoutItsBundleTheLevelKeepsTheLoadingScreen()
     {
         Menu();
-        File.Delete(Path.Combine(Settings.DataPath, "a"));
-        Settings.StudioServer = "";
         Play.Tap("Flag12");
         Play.Tap("BtnPlay");
         Play.Wait(2f);
         Assert.Equal("Level12", Play.Scene);
         Assert.Empty(Play.Object("LevelParent/Map").transform.Cast<Transform>());
+        Assert.True(Play.Active("LoadingScreen/Loading"));
+
+        // Back to the menu and straight into the level again: the menu load's end does not hide the level's screen.
+        Play.Tap("PanelPause/quit");
+        Play.Tap("PanelAsk/Yes");
+        Play.Wait(2f);
+        Assert.Equal("MainMenu", Play.Scene);
+        Play.Tap("Flag12");
+        Play.Tap("BtnPlay");
+        Play.Wait(7f);
+        Assert.Equal("Level12", Play.Scene);
         Assert.True(Play.Active("LoadingScreen/Loading"));
     }
 

@@ -48,11 +48,11 @@ public class StartTests
     }
 
     [Fact]
-    public void SpentDownBalanceIsRefilledButASavedOneIsKept()
+    public void SavedBalanceIsKeptEvenWhenSpentDownToZero()
     {
         Play.Start(("TutorialEnd", "yes"), ("coins", 1234), ("gems", 0));
         Play.Wait(1f);
         Assert.Equal("1234", Play.Text("Top/Coins"));
-        Assert.Equal("10", Play.Text("Top/Gems"));
+        Assert.Equal("0", Play.Text("Top/Gems"));
     }
 }

@@ -292,6 +292,7 @@ namespace UnityEngine
 
         /// <summary>Rounds halves to the even neighbour, as Unity's Math.Round-based version does.</summary>
         public static int RoundToInt(float f) => (int)Math.Round(f);
+        public static int CeilToInt(float f) => (int)Math.Ceiling(f);
 
         public static float SmoothStep(float from, float to, float t)
         {

@@ -114,6 +114,7 @@ namespace UnityEngine.Networking
         }
 
         public bool isDone => task != null && task.IsCompleted;
+        public string error => isDone ? task.Result.error : null;
         public float downloadProgress => isDone ? 1f : 0f;
     }
 }
