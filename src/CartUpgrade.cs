@@ -511,11 +511,11 @@ public class CartUpgrade : MonoBehaviour{
 	/// wait for each one to be done.
 	/// </summary>
 	IEnumerator SaveTime(){
-		WWW year = new WWW ("https://timeserver.example/timeServer/year.php");
-		WWW month = new WWW ("https://timeserver.example/timeServer/month.php");
-		WWW day = new WWW ("https://timeserver.example/timeServer/day.php");
-		WWW hour = new WWW ("https://timeserver.example/timeServer/hour.php");
-		WWW minut = new WWW ("https://timeserver.example/timeServer/minut.php");
+		using WWW year = new WWW ("https://timeserver.example/timeServer/year.php");
+		using WWW month = new WWW ("https://timeserver.example/timeServer/month.php");
+		using WWW day = new WWW ("https://timeserver.example/timeServer/day.php");
+		using WWW hour = new WWW ("https://timeserver.example/timeServer/hour.php");
+		using WWW minut = new WWW ("https://timeserver.example/timeServer/minut.php");
 		yield return year;
 		yield return month;
 		yield return day;

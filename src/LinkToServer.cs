@@ -28,11 +28,11 @@ public class LinkToServer : MonoBehaviour
     public IEnumerator GetTime()
     {
         internet = false;
-        WWW year = new WWW("https://studio.example/timeServer/year.php");
-        WWW month = new WWW("https://studio.example/timeServer/month.php");
-        WWW day = new WWW("https://studio.example/timeServer/day.php");
-        WWW hour = new WWW("https://studio.example/timeServer/hour.php");
-        WWW minut = new WWW("https://studio.example/timeServer/minut.php");
+        using WWW year = new WWW("https://studio.example/timeServer/year.php");
+        using WWW month = new WWW("https://studio.example/timeServer/month.php");
+        using WWW day = new WWW("https://studio.example/timeServer/day.php");
+        using WWW hour = new WWW("https://studio.example/timeServer/hour.php");
+        using WWW minut = new WWW("https://studio.example/timeServer/minut.php");
         yield return year;
         yield return month;
         yield return day;
@@ -102,11 +102,11 @@ public class LinkToServer : MonoBehaviour
     public IEnumerator GetTime(CartUpgrade cart)
     {
         internet = false;
-        WWW year = new WWW("https://studio.example/timeServer/year.php");
-        WWW month = new WWW("https://studio.example/timeServer/month.php");
-        WWW day = new WWW("https://studio.example/timeServer/day.php");
-        WWW hour = new WWW("https://studio.example/timeServer/hour.php");
-        WWW minut = new WWW("https://studio.example/timeServer/minut.php");
+        using WWW year = new WWW("https://studio.example/timeServer/year.php");
+        using WWW month = new WWW("https://studio.example/timeServer/month.php");
+        using WWW day = new WWW("https://studio.example/timeServer/day.php");
+        using WWW hour = new WWW("https://studio.example/timeServer/hour.php");
+        using WWW minut = new WWW("https://studio.example/timeServer/minut.php");
         yield return year;
         yield return month;
         yield return day;

@@ -112,7 +112,7 @@ string path = Application.persistentDataPath;
     {
         GameLoader.instance.Progress(0);
         GameLoader.instance.ScreenForLoad(true);
-        UnityEngine.Networking.UnityWebRequest web = UnityEngine.Networking.UnityWebRequest.Get(url);
+        using UnityEngine.Networking.UnityWebRequest web = UnityEngine.Networking.UnityWebRequest.Get(url);
         web.Send();
         while (!web.isDone)
         {

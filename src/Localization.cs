@@ -45,7 +45,7 @@ public class Localization : MonoBehaviour
     void LangLoad()
     {
         string path = Path.Combine(Application.streamingAssetsPath, Language());
-        WWW www = new WWW(path);
+        using WWW www = new WWW(path);
         while (!www.isDone) { }
         json = www.text;
         lang = JsonUtility.FromJson<Lang>(json);

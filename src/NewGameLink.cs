@@ -25,7 +25,7 @@ public class NewGameLink : MonoBehaviour {
 		WWWForm form = new WWWForm();
 		// The platform name is posted as the field name, with "link" as its value.
 		form.AddField(device,"link");
-		WWW www = new WWW("https://games.example/newgames/tactics/game.php",form);
+		using WWW www = new WWW("https://games.example/newgames/tactics/game.php",form);
 		yield return www;
 		if (www.error != null)
 			yield break;

@@ -68,18 +68,21 @@ namespace UnityEngine
         public void AddField(string fieldName, string value) => fields[fieldName] = value;
     }
 
-    public class WWW : CustomYieldInstruction
+    public class WWW : CustomYieldInstruction, IDisposable
     {
-        readonly Task<Web.Result> task;
+        Task<Web.Result> task;
 
         public WWW(string url) { task = Web.Fetch(url, null); }
         public WWW(string url, WWWForm form) { task = Web.Fetch(url, form.fields); }
 
-        public bool isDone => task.IsCompleted;
+        Task<Web.Result> Reply => task ?? throw new ObjectDisposedException(nameof(WWW));
+        public bool isDone => Reply.IsCompleted;
         public override bool keepWaiting => !isDone;
         public string error => isDone ? task.Result.error : null;
         public byte[] bytes => isDone ? task.Result.data ?? new byte[0] : new byte[0];
         public string text => Encoding.UTF8.GetString(bytes);
+        /// <summary>Lets go of the reply; reading the request afterwards throws.</summary>
+        public void Dispose() => task = null;
     }
 }
 
@@ -91,16 +94,21 @@ namespace UnityEngine.Networking
         public byte[] data => source();
     }
 
-    public class UnityWebRequest
+    public class UnityWebRequest : IDisposable
     {
         readonly string url;
         Task<Web.Result> task;
+        bool disposed;
 
         UnityWebRequest(string url)
         {
             this.url = url;
             downloadHandler.source = () => isDone && task.Result.error == null ? task.Result.data : null;
         }
+
+        Task<Web.Result> Reply => disposed ? throw new ObjectDisposedException(nameof(UnityWebRequest)) : task;
+        /// <summary>Lets go of the reply; reading the request afterwards throws.</summary>
+        public void Dispose() { disposed = true; task = null; }
 
         public static UnityWebRequest Get(string uri) => new UnityWebRequest(uri);
         public DownloadHandler downloadHandler { get; } = new DownloadHandler();
@@ -113,7 +121,7 @@ namespace UnityEngine.Networking
             return op;
         }
 
-        public bool isDone => task != null && task.IsCompleted;
+        public bool isDone => Reply != null && task.IsCompleted;
         public string error => isDone ? task.Result.error : null;
         public float downloadProgress => isDone ? 1f : 0f;
     }
