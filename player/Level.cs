@@ -125,7 +125,7 @@ public static class Level
         Button yes = Build.Btn("Yes", panelAsk.transform), no = Build.Btn("No", panelAsk.transform);
 
         Animator victory = Build.Anim("Victory", canvas);
-        var v = new V
+        var v = new EndScreen
         {
             victoryAnim = victory,
             st1 = Build.Img("Star1", victory.transform), st2 = Build.Img("Star2", victory.transform), st3 = Build.Img("Star3", victory.transform),

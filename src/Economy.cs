@@ -28,7 +28,7 @@ public class Economy
 }
 
 [System.Serializable]
-public class V
+public class EndScreen
 {
     public Animator victoryAnim;
     public Animator coinAnim;

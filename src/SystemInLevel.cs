@@ -13,7 +13,7 @@ public class SystemInLevel : MonoBehaviour
     int memoryVehicle;
     Animator animBoost;
     public ControlPoint cp;
-    public V v;
+    public EndScreen v;
     public static SystemInLevel instance {get; set;}
     [Space]
     [Header("Levels")]
