@@ -19,7 +19,7 @@ public class SystemInLevel : MonoBehaviour
     [Header("Levels")]
     public int numLvl;
     public string nameLvl;
-    int nV = 0;
+    int starsLost = 0;
     public bool defeat;
     byte typeLastAction;
     byte whyBtn;
@@ -99,7 +99,7 @@ public class SystemInLevel : MonoBehaviour
         if (economy.live <= 0 && !defeat)
         {
             GameMenu.instance.defeat = defeat = true;
-            StartCoroutine(D());
+            StartCoroutine(DelayedDefeat());
         }
 
         // Pressing B forces a victory at any time.
@@ -113,11 +113,11 @@ public class SystemInLevel : MonoBehaviour
         if(StaffEnemy.instance.mission == 1 && point <= 0 && !defeat) 
         {
             GameMenu.instance.defeat = defeat = true;
-            StartCoroutine(D());
+            StartCoroutine(DelayedDefeat());
         }
     }
 
-    IEnumerator D()
+    IEnumerator DelayedDefeat()
     {
         yield return new WaitForSeconds(1);
         CallDefeat();
@@ -147,29 +147,29 @@ public class SystemInLevel : MonoBehaviour
     {
         yield return new WaitForSeconds(1);
         v.victoryAnim.SetBool("move", true);
-        // This call is made for its side effect: it sets nV, which AddStar reads 1.5 s later to
-        // pick the star sequence.
-        float add = AddGlobalMoney();
+        // This call is made for its side effect: it sets starsLost, which AddStar reads 1.5 s later
+        // to pick the star sequence.
+        AddGlobalMoney();
         yield return new WaitForSeconds(1.5f);
         AddStar();
     }
 
 
     /// <summary>
-    /// nV 0 gives three stars, 1 gives two and 2 gives one; AddStar must run after AddGlobalMoney
-    /// has set nV.
+    /// starsLost 0 gives three stars, 1 gives two and 2 gives one; AddStar must run after
+    /// AddGlobalMoney has set starsLost.
     /// </summary>
     void AddStar()
     {
-        if(nV == 0)
+        if(starsLost == 0)
         {
             StartCoroutine(AllStar());
         }
-        else if(nV == 1)
+        else if(starsLost == 1)
         {
             StartCoroutine(TwoStar());
         }
-        else if(nV == 2)
+        else if(starsLost == 2)
         {
             StartCoroutine(OneStar());
         }
@@ -211,8 +211,8 @@ public class SystemInLevel : MonoBehaviour
         TransMoney();
     }
     /// <summary>
-    /// This recomputes the reward on every call and also sets nV, which is why callers can call it
-    /// repeatedly. Worked example: priceVictory 2000 with 12 of 20 lives left gives 2000 / 2 = 1000
+    /// This recomputes the reward on every call and also sets starsLost, which is why callers can
+    /// call it repeatedly. Worked example: priceVictory 2000 with 12 of 20 lives left gives 2000 / 2 = 1000
     /// and two stars.
     /// </summary>
     int AddGlobalMoney()
@@ -221,17 +221,17 @@ public class SystemInLevel : MonoBehaviour
 
         if (economy.live == maxLives)
         {
-            nV = 0;
+            starsLost = 0;
         }
         else if (economy.live < maxLives && economy.live >= 10)
         {
             finalPrice /= 2;
-            nV = 1;
+            starsLost = 1;
         }
         else if (economy.live < 10)
         {
             finalPrice /= 4;
-            nV = 2;
+            starsLost = 2;
         }
 
         if (defeat == true)
@@ -271,8 +271,8 @@ public class SystemInLevel : MonoBehaviour
         }
         if (StaffEnemy.instance.mission == 1)
         {
-            // For missions 1 and 2 the saved value is nV, where 0 means the best result. That is
-            // why 0 leaves 10%, 2 takes off a quarter, 1 takes off half, and a missing key pays in
+            // For missions 1 and 2 the saved value is starsLost, where 0 means the best result. That
+            // is why 0 leaves 10%, 2 takes off a quarter, 1 takes off half, and a missing key pays in
             // full.
             if (PlayerPrefs.HasKey("starsMission_2_" + numLvl))
             {
@@ -575,25 +575,25 @@ public class SystemInLevel : MonoBehaviour
             // saved 1 or 2.
             if(PlayerPrefs.GetInt("numLvl" + numLvl) < 3)
             {
-                if(nV == 0) 
+                if(starsLost == 0) 
                     PlayerPrefs.SetInt("numLvl" + numLvl, 3);
-                else if(nV == 1) 
+                else if(starsLost == 1) 
                     PlayerPrefs.SetInt("numLvl" + numLvl, 2);
-                else if(nV == 2) 
+                else if(starsLost == 2) 
                     PlayerPrefs.SetInt("numLvl" + numLvl, 1);
             }
         }
         else if(StaffEnemy.instance.mission == 1)
         {
-            // Missions 1 and 2 overwrite numLvl with 4 or 5, and they save nV (0 being best) as
-            // their own star record, which AddGlobalMoney reads back.
+            // Missions 1 and 2 overwrite numLvl with 4 or 5, and they save starsLost (0 being best)
+            // as their own star record, which AddGlobalMoney reads back.
             PlayerPrefs.SetInt("numLvl" + numLvl, 4);
-            PlayerPrefs.SetInt("starsMission_2_" + numLvl, nV);
+            PlayerPrefs.SetInt("starsMission_2_" + numLvl, starsLost);
         }
         else if(StaffEnemy.instance.mission == 2)
         {
             PlayerPrefs.SetInt("numLvl" + numLvl, 5);
-            PlayerPrefs.SetInt("starsMission_3_" + numLvl, nV);
+            PlayerPrefs.SetInt("starsMission_3_" + numLvl, starsLost);
         }
     }
     void SaveAmountGame()
@@ -625,7 +625,7 @@ public class SystemInLevel : MonoBehaviour
     {
         yield return new WaitForSeconds(1);
         v.defeatAnim.SetBool("move", true);
-        float add = AddGlobalMoney();
+        AddGlobalMoney();
         // AddGlobalMoney is called twice here; both calls return the defeat value, so the second
         // only refreshes the label.
         economy.moneyTxt1.text = AddGlobalMoney().ToString();
@@ -673,13 +673,13 @@ public class SystemInLevel : MonoBehaviour
         v.defeatAnim.transform.GetChild(1).GetChild(2).GetComponent<Button>().interactable = false;
         v.defeatAnim.transform.GetChild(1).GetChild(3).GetComponent<Button>().interactable = false;
         v.defeatAnim.transform.GetChild(1).GetChild(4).GetComponent<Button>().interactable = false;
-        StartCoroutine(En());
+        StartCoroutine(GiveEnergyAndRetry());
     }
 
     /// <summary>
     /// The boost counter is raised before the reload, so the next run of the level can read it.
     /// </summary>
-    IEnumerator En()
+    IEnumerator GiveEnergyAndRetry()
     {
         yield return new WaitForSeconds(0.5f);
         int adder = PlayerPrefs.GetInt("boostEnergy");
