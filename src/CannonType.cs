@@ -162,7 +162,7 @@ public class CannonType : MonoBehaviour {
 	{
 
 		// Only colliders on mask within radius are considered, and an empty result clears the aim.
-		obj = Physics.OverlapSphere(transform.position, radius, (int)mask);
+		obj = Physics.OverlapSphere(transform.position, radius, mask);
         if (obj.Length == 0)
         {
 			NullAim();
@@ -293,7 +293,7 @@ public class CannonType : MonoBehaviour {
 
             // partSys, line1 and desPath must be refreshed from the new model, or they would still
             // refer to the destroyed one.
-            system = (WeaponSystem)model.GetComponent(typeof(WeaponSystem));
+            system = model.GetComponent<WeaponSystem>();
             partSys = system.fxAttack;
             line1 = system.line1;
             desPath = rotator.GetComponent<DestroyPath>();
@@ -312,7 +312,7 @@ public class CannonType : MonoBehaviour {
             model.transform.localScale = new Vector3(1, 1, 1);
             currnetModel = model;
 
-            system = (WeaponSystem)model.GetComponent(typeof(WeaponSystem));
+            system = model.GetComponent<WeaponSystem>();
             partSys = system.fxAttack;
             // addCannon is set only in the second branch.
             addCannon = system.scr;
@@ -345,7 +345,7 @@ public class CannonType : MonoBehaviour {
             model.transform.localScale = new Vector3(1, 1, 1);
             currnetModel = model;
 
-            system = (WeaponSystem)model.GetComponent(typeof(WeaponSystem));
+            system = model.GetComponent<WeaponSystem>();
             partSys = system.fxAttack;
             line1 = system.line1;
             desPath = rotator.GetComponent<DestroyPath>();
@@ -365,7 +365,7 @@ public class CannonType : MonoBehaviour {
             model.transform.localScale = new Vector3(1, 1, 1);
             currnetModel = model;
 
-            system = (WeaponSystem)model.GetComponent(typeof(WeaponSystem));
+            system = model.GetComponent<WeaponSystem>();
             partSys = system.fxAttack;
             addCannon = system.scr;
             line1 = system.line1;
@@ -560,7 +560,7 @@ public class CannonType : MonoBehaviour {
         {
             return;
         }
-        Collider[] obj = Physics.OverlapSphere(transform.position, 7f, (int)maskDrop);
+        Collider[] obj = Physics.OverlapSphere(transform.position, 7f, maskDrop);
         foreach (Collider collider in obj)
         {
             EnemyScript enemy = collider.GetComponent<EnemyScript>();
@@ -577,7 +577,7 @@ public class CannonType : MonoBehaviour {
             return;
         }
 
-        Collider[] obj = Physics.OverlapSphere(transform.position, 7f, (int)mask);
+        Collider[] obj = Physics.OverlapSphere(transform.position, 7f, mask);
         foreach (Collider collider in obj)
         {
             EnemyScript enemy = collider.GetComponent<EnemyScript>();

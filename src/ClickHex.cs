@@ -36,7 +36,7 @@ public class ClickHex : MonoBehaviour
     {
         imgCall = GetComponent<Image>();
         // Child index 1 of the tile must be the landing point.
-        launch = transform.GetChild(1).GetComponent<Transform>();
+        launch = transform.GetChild(1);
         shake = FindObjectOfType<CameraCtrl>();
 
     }
@@ -81,7 +81,7 @@ public class ClickHex : MonoBehaviour
 
 
         timeCall = OverallTechCannon.instance.lvlUpgradeForMech[chosePrefab].timeCall;
-        cannon = (CannonType)model.GetComponent(typeof(CannonType));
+        cannon = model.GetComponent<CannonType>();
         cannon.hex = this;
         // typeVehicle must be set before the vehicle's Start, which uses it to load stats.
         cannon.typeVehicle = chosePrefab;

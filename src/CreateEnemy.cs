@@ -40,7 +40,7 @@ public class CreateEnemy : MonoBehaviour
     {
         // When this wave's quota is spent or spawning is off, isPack is cleared so that the next
         // run rolls a new pack.
-        if(countInWave[ (int)StaffEnemy.instance.numWave] <= 0 || !canSpawn) {
+        if(countInWave[ StaffEnemy.instance.numWave] <= 0 || !canSpawn) {
             isPack = false;    
             return;
         }

@@ -179,7 +179,7 @@ public class EnemyManager : MonoBehaviour
        if(wave[ currentWave].enemy[ 0].tInPack > 0) return;
 
        wave[ currentWave].enemy[ 0].tInPack = wave[ currentWave].enemy[ 0].tInPackTime;
-       GameObject enemy = Instantiate(wave[ currentWave].enemy[ 0].prefabEnemy, spawn[ wave[ currentWave].enemy[ 0].spawn].position, Quaternion.identity) as GameObject;
+       GameObject enemy = Instantiate(wave[ currentWave].enemy[ 0].prefabEnemy, spawn[ wave[ currentWave].enemy[ 0].spawn].position, Quaternion.identity);
         EnemyScript es = enemy.GetComponent<EnemyScript>();
         es.wayPoint = way[ wave[ currentWave].enemy[ 0].spawn]; 
        
@@ -213,7 +213,7 @@ public class EnemyManager : MonoBehaviour
        if(wave[currentWave].enemy[1].tInPack > 0) return;
 
        wave[currentWave].enemy[1].tInPack = wave[currentWave].enemy[1].tInPackTime;
-       GameObject enemy = Instantiate(wave[currentWave].enemy[1].prefabEnemy, spawn[wave[currentWave].enemy[1].spawn].position, Quaternion.identity) as GameObject;
+       GameObject enemy = Instantiate(wave[currentWave].enemy[1].prefabEnemy, spawn[wave[currentWave].enemy[1].spawn].position, Quaternion.identity);
         EnemyScript es = enemy.GetComponent<EnemyScript>();
         es.wayPoint = way[wave[currentWave].enemy[1].spawn]; 
        

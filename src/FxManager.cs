@@ -28,7 +28,7 @@ public class FxManager : MonoBehaviour
         ground.transform.localScale = new Vector3(15f,15f,15f);
         for (int i = 0; i < destroy.Length; i++)
         {
-            GameObject d = Instantiate(destroyPrefab, transform.position, Quaternion.Euler(90f, 0f, 0f)) as GameObject;
+            GameObject d = Instantiate(destroyPrefab, transform.position, Quaternion.Euler(90f, 0f, 0f));
             d.transform.parent = parent;
             destroy[i] = d.GetComponent<ParticleSystem>();
             destroy[i].Stop();

@@ -169,7 +169,7 @@ public class GameMenu : MonoBehaviour
     {
         instance = this;
 
-        mother = GameObject.Find("MotherShip").gameObject;
+        mother = GameObject.Find("MotherShip");
         currentScene = SceneManager.GetActiveScene();
         Time.timeScale = 1;
 

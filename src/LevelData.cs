@@ -797,7 +797,7 @@ public class LevelData : MonoBehaviour
                     CannonType[] canno = FindObjectsOfType<CannonType>();
                     for (int i = 0; i < canno.Length; i++)
                     {
-                        canno[i].LoadSystem((int)choseVehicle);
+                        canno[i].LoadSystem(choseVehicle);
                     }
                     SystemInLevel.instance.ShowLastCostMech(); 
 
@@ -817,7 +817,7 @@ public class LevelData : MonoBehaviour
                     CannonType[] cannon_ = FindObjectsOfType<CannonType>();
                     for (int i = 0; i < cannon_.Length; i++)
                     {
-                        cannon_[i].LoadSystem((int)choseVehicle);
+                        cannon_[i].LoadSystem(choseVehicle);
                     }
                     SystemInLevel.instance.ShowLastCostMech(); 
                     
@@ -835,7 +835,7 @@ public class LevelData : MonoBehaviour
                     TowersHp[] shieldTowers = FindObjectsOfType<TowersHp>();
                     for (int i = 0; i < shieldTowers.Length; i++)
                     {
-                        shieldTowers[i].ActiveShield((int)choseVehicle);
+                        shieldTowers[i].ActiveShield(choseVehicle);
                     }
                     
                 OverallTechCannon.instance.vhUpgr[choseVehicle].upgrade[2].lvl --;
@@ -848,7 +848,7 @@ public class LevelData : MonoBehaviour
                     TowersHp[] armorTowers = FindObjectsOfType<TowersHp>();
                     for (int i = 0; i < armorTowers.Length; i++)
                     {
-                        armorTowers[i].AddArmor((int)choseVehicle);
+                        armorTowers[i].AddArmor(choseVehicle);
                     }
 
                 OverallTechCannon.instance.vhUpgr[choseVehicle].upgrade[3].lvl --;

@@ -45,7 +45,7 @@ public class PoolEnemies : MonoBehaviour {
 
 			for (int k = 0; k < countObj[i]; k++)
 			{
-				GameObject g = Instantiate(spawn[i].prefab, parent.position, Quaternion.identity) as GameObject;
+				GameObject g = Instantiate(spawn[i].prefab, parent.position, Quaternion.identity);
 				ce.spawn[i].count[k] = g.GetComponent<EnemyScript>();
 				ce.spawn[i].count[k].num = k;
 				ce.spawn[i].count[k].spawn = i;

@@ -40,9 +40,9 @@ public class SystemInLevel : MonoBehaviour
     {
         // The mission index from StaffEnemy selects the row in missionData, so the array needs an
         // entry for every mission value used (0, 1 and 2 here), or this throws.
-        economy.energy = missionData[(int)StaffEnemy.instance.mission].energy;
-        economy.priceVictoryLvl = missionData[(int)StaffEnemy.instance.mission].priceVictory;
-        maxLives = missionData[(int)StaffEnemy.instance.mission].lives;
+        economy.energy = missionData[StaffEnemy.instance.mission].energy;
+        economy.priceVictoryLvl = missionData[StaffEnemy.instance.mission].priceVictory;
+        maxLives = missionData[StaffEnemy.instance.mission].lives;
         // Lives start at maxLives, and AddGlobalMoney gives full stars only when economy.live
         // still equals maxLives at the end.
         economy.live = maxLives;
@@ -471,16 +471,16 @@ public class SystemInLevel : MonoBehaviour
         {
             // Four upgrade costs are shown for each vehicle, while index 6 (strength) has only
             // two.
-            economy.techCost[0].text = Cost(btn, 0, (int)OverallTechCannon.instance.vhUpgr[btn].upgrade[0].lvl).ToString();
-            economy.techCost[1].text = Cost(btn, 1, (int)OverallTechCannon.instance.vhUpgr[btn].upgrade[1].lvl).ToString();
-            economy.techCost[2].text = Cost(btn, 2, (int)OverallTechCannon.instance.vhUpgr[btn].upgrade[2].lvl).ToString();
-            economy.techCost[3].text = Cost(btn, 3, (int)OverallTechCannon.instance.vhUpgr[btn].upgrade[3].lvl).ToString();
+            economy.techCost[0].text = Cost(btn, 0, OverallTechCannon.instance.vhUpgr[btn].upgrade[0].lvl).ToString();
+            economy.techCost[1].text = Cost(btn, 1, OverallTechCannon.instance.vhUpgr[btn].upgrade[1].lvl).ToString();
+            economy.techCost[2].text = Cost(btn, 2, OverallTechCannon.instance.vhUpgr[btn].upgrade[2].lvl).ToString();
+            economy.techCost[3].text = Cost(btn, 3, OverallTechCannon.instance.vhUpgr[btn].upgrade[3].lvl).ToString();
             CheckColor(btn);
         }
         else // strenght
         {
-            economy.techCost[0].text = Cost(btn, 0, (int)OverallTechCannon.instance.vhUpgr[btn].upgrade[0].lvl).ToString();
-            economy.techCost[1].text = Cost(btn, 1, (int)OverallTechCannon.instance.vhUpgr[btn].upgrade[1].lvl).ToString();
+            economy.techCost[0].text = Cost(btn, 0, OverallTechCannon.instance.vhUpgr[btn].upgrade[0].lvl).ToString();
+            economy.techCost[1].text = Cost(btn, 1, OverallTechCannon.instance.vhUpgr[btn].upgrade[1].lvl).ToString();
             CheckColor(btn);
         }
     }
@@ -490,7 +490,7 @@ public class SystemInLevel : MonoBehaviour
 
         // The cost is indexed by the current level before that level is incremented, so a level
         // equal to cost.Length would throw. Callers should check with CheckEnergy first.
-        cost = OverallTechCannon.instance.vhUpgr[btn].upgrade[upgr].cost[(int)OverallTechCannon.instance.vhUpgr[btn].upgrade[upgr].lvl];
+        cost = OverallTechCannon.instance.vhUpgr[btn].upgrade[upgr].cost[OverallTechCannon.instance.vhUpgr[btn].upgrade[upgr].lvl];
         
         economy.energy -= cost;
         OverallTechCannon.instance.vhUpgr[btn].upgrade[upgr].lvl++;
@@ -511,7 +511,7 @@ public class SystemInLevel : MonoBehaviour
             // Maxed upgrades are skipped, which avoids indexing past the end of the cost array.
             if(OverallTechCannon.instance.vhUpgr[btn].upgrade[i].lvl < OverallTechCannon.instance.vhUpgr[btn].upgrade[i].cost.Length)
             {
-                if(economy.energy < OverallTechCannon.instance.vhUpgr[btn].upgrade[i].cost[(int)OverallTechCannon.instance.vhUpgr[btn].upgrade[i].lvl]) 
+                if(economy.energy < OverallTechCannon.instance.vhUpgr[btn].upgrade[i].cost[OverallTechCannon.instance.vhUpgr[btn].upgrade[i].lvl]) 
                     economy.techCost[i].color = economy.colRed;
                 else 
                     economy.techCost[i].color = economy.colGreen;
@@ -526,7 +526,7 @@ public class SystemInLevel : MonoBehaviour
         // Strength (index 6) has only upgrades 0 and 1.
         if(btn == 6 && upgr > 1) return false;
 
-        cost = (int)Cost(btn, upgr, (int)OverallTechCannon.instance.vhUpgr[btn].upgrade[upgr].lvl); //tower cost
+        cost = (int)Cost(btn, upgr, OverallTechCannon.instance.vhUpgr[btn].upgrade[upgr].lvl); //tower cost
         // Cost gives 0 past the upgrade's cap, so a price of 0 is refused too.
         if(cost > economy.energy || cost == 0) return false;
 

@@ -16,7 +16,7 @@ public class BattleTests
     static EnemyScript Stand(int spawner, Vector3 at)
     {
         var before = Object.FindObjectsOfType<EnemyScript>().ToHashSet();
-        PoolEnemies.instance.CallObject((byte)spawner, Play.Object("Hex01/Launch").transform, Play.Object("Path/Lane0").gameObject);
+        PoolEnemies.instance.CallObject((byte)spawner, Play.Object("Hex01/Launch").transform, Play.Object("Path/Lane0"));
         EnemyScript e = Object.FindObjectsOfType<EnemyScript>().First(x => !before.Contains(x));
         e.speed = 0f;
         e.transform.position = at;

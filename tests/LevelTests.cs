@@ -11,7 +11,7 @@ public class LevelTests
     /// <summary>A pooled enemy of the first spawner, sent to stand at a hex.</summary>
     static EnemyScript EnemyAt(string hex)
     {
-        PoolEnemies.instance.CallObject(0, Play.Object(hex + "/Launch").transform, Play.Object("Mission0/Path/Lane0").gameObject);
+        PoolEnemies.instance.CallObject(0, Play.Object(hex + "/Launch").transform, Play.Object("Mission0/Path/Lane0"));
         Play.Wait(0.1f);
         return Object.FindObjectsOfType<EnemyScript>().First();
     }

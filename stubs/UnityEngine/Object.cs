@@ -81,7 +81,6 @@ namespace UnityEngine
         }
 
         public Transform transform => (Transform)components[0];
-        public GameObject gameObject => this;
         public bool activeSelf => activeSelfValue;
 
         public bool activeInHierarchy
@@ -120,13 +119,6 @@ namespace UnityEngine
             return default;
         }
 
-        public Component GetComponent(Type type)
-        {
-            foreach (Component c in components)
-                if (type.IsInstanceOfType(c) && !c.destroyed) return c;
-            return null;
-        }
-
         /// <summary>Active objects only, by name or by a path of names joined with '/'.</summary>
         public static GameObject Find(string name) => Engine.FindGameObject(name);
     }
@@ -141,7 +133,6 @@ namespace UnityEngine
         public override string name { get => gameObjectValue.name; set => gameObjectValue.name = value; }
 
         public T GetComponent<T>() => gameObjectValue.GetComponent<T>();
-        public Component GetComponent(Type type) => gameObjectValue.GetComponent(type);
     }
 
     public class Behaviour : Component
