@@ -83,7 +83,6 @@ public class CartUpgrade : MonoBehaviour{
         // timeOpen is the full duration in minutes, used as the denominator of the progress bar.
         // For example, 1d 2h 30min gives 1440 + 120 + 30 = 1590.
         timeOpen = day * 1440 + hour * 60 + minut;
-		timeOpen = timeOpen * 60 / 60;
 		transform.GetChild (1).GetComponent <Text> ().text = title;
 		transform.GetChild (4).GetComponent <Text> ().text = des;
 

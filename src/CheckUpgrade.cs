@@ -222,7 +222,6 @@ public class CheckUpgrade : MonoBehaviour
         }
         // Total remaining time in minutes; days count 24*60, e.g. 1 day 1 hour 15 min gives 1515.
         date[e].dateInSec= date[e].leftoverDate[2] * 24 * 60 + date[e].leftoverDate[1] * 60 + date[e].leftoverDate[0];
-        date[e].dateInSec=date[e].dateInSec * 60 / 60;
     }
 
     /// <summary>

@@ -742,7 +742,7 @@ public class GameMenu : MonoBehaviour
         {
             if (k == 0)
             {
-                curIterat = prefabCarts[numChosenUpgr].prefCartMech.Length;;
+                curIterat = prefabCarts[numChosenUpgr].prefCartMech.Length;
             }
             else if (k == 1)
             {

@@ -66,11 +66,7 @@ public class LoadAssetbunle : MonoBehaviour
     }
     string PathToDisc()
     {
-string path = Application.persistentDataPath;
-      
-     path = Application.persistentDataPath;
-     
-   return path;
+        return Application.persistentDataPath;
 
     }
 
@@ -100,12 +96,7 @@ string path = Application.persistentDataPath;
         
         print(lvl + " folder bundle");
 
-        string path = Application.streamingAssetsPath;
-       
-        path = Application.persistentDataPath;
-     
-
-        return Path.Combine(path, lvl);
+        return Path.Combine(Application.persistentDataPath, lvl);
     }
 
     IEnumerator DownloadBundle(string b)

@@ -7,7 +7,6 @@ public class NewGameLink : MonoBehaviour {
 
 	// Use this for initialization
 	void Start () {
-		device = "Android";
 		// The cross-promo link appears only after the tutorial is complete.
 		if (PlayerPrefs.GetString ("TutorialEnd") != "yes") {
 			return;

@@ -79,7 +79,7 @@ public class ShowAds : MonoBehaviour {
 	void Rew(){
 		AudioListener.volume = 1;
 		if (typeReward == 0) {
-			GameMenu.instance.SaveCoinsGems (500);
+			GameMenu.instance.SaveCoinsGems (GameMenu.costGem);
 			AudioManager.instance.Play ("Coin");
 		} else if (typeReward == 1) {
 			cartUpgrade.MinusHours ();

@@ -409,8 +409,7 @@ public class SystemInLevel : MonoBehaviour
     /// </summary>
     public void LoadCost(int btn)
     {
-        int cost = 0;
-        cost = (int)Cost(btn); //tower cost
+        int cost = (int)Cost(btn); //tower cost
 
         economy.energy -= cost; //first buy from towers
 
@@ -427,9 +426,7 @@ public class SystemInLevel : MonoBehaviour
     }
     public bool CheckEnergy(int btn)
     {
-        int cost = 0;
-        
-        cost = (int)Cost(btn); //tower cost
+        int cost = (int)Cost(btn); //tower cost
         if(cost > economy.energy) return false;
 
         return true;
@@ -486,11 +483,9 @@ public class SystemInLevel : MonoBehaviour
     }
     public void LoadCostTech(int btn, int upgr) // tower and str
     {
-        int cost = 0;
-
         // The cost is indexed by the current level before that level is incremented, so a level
         // equal to cost.Length would throw. Callers should check with CheckEnergy first.
-        cost = OverallTechCannon.instance.vhUpgr[btn].upgrade[upgr].cost[OverallTechCannon.instance.vhUpgr[btn].upgrade[upgr].lvl];
+        int cost = OverallTechCannon.instance.vhUpgr[btn].upgrade[upgr].cost[OverallTechCannon.instance.vhUpgr[btn].upgrade[upgr].lvl];
         
         economy.energy -= cost;
         OverallTechCannon.instance.vhUpgr[btn].upgrade[upgr].lvl++;
