@@ -43,14 +43,14 @@ public class Bane : EnemyScript
 
     protected override void Attack()
     {
-        DamageArea_(damage,  radiusBlast,  mask,  typeDamage);
+        DamageAreaTowers(damage,  radiusBlast,  mask,  typeDamage);
         Des();
     }
     
     /// <summary>
     /// Every collider in the mask within radiusDam must carry TowersHp, or the Damage call throws.
     /// </summary>
-    public void DamageArea_(float dam, float radiusDam, LayerMask mask, TypeDamage type) {
+    public void DamageAreaTowers(float dam, float radiusDam, LayerMask mask, TypeDamage type) {
         Collider[] obj = Physics.OverlapSphere(transform.position, radiusDam, mask);
         // Each stored boost is spent on one attack and raises curDam by 25%; for example, damage 8
         // gives 10.

@@ -69,7 +69,7 @@ public class CannonType : MonoBehaviour {
     public float countShell;
     protected byte numBar;
     protected bool isReload;
-    protected bool iRotatitng;
+    protected bool isRotating;
     protected bool fire;
     protected Transform laser;
     public ParticleSystem impact;
@@ -86,7 +86,7 @@ public class CannonType : MonoBehaviour {
     protected AddCannon addCannon;
     [HideInInspector]
     public TowersHp hpScr;
-    protected GameObject currnetModel;
+    protected GameObject currentModel;
     protected Vector3 dir;
     protected Vector3 rot;
     protected Vector3 newDir;
@@ -131,7 +131,7 @@ public class CannonType : MonoBehaviour {
         InvokeRepeating("UpdateTarget", 0f, 0.3f);
         // The placeholder model under rotator is captured here so LoadSystem can destroy it and
         // put the chosen prefab in its place.
-        currnetModel = rotator.GetChild(0).gameObject;
+        currentModel = rotator.GetChild(0).gameObject;
         LoadSystem();
         if (imgRadius != null)
         {
@@ -285,11 +285,11 @@ public class CannonType : MonoBehaviour {
             print("version 1");
             curVersion = OverallTechCannon.instance.vhUpgr[typeVehicle].upgrade[0].lvl;
 
-            Destroy(currnetModel);
+            Destroy(currentModel);
             GameObject model = Instantiate(ChosePrefab(curVersion), rotator.position, rotator.rotation);
             model.transform.parent = rotator.transform;
             model.transform.localScale = new Vector3(1, 1, 1);
-            currnetModel = model;
+            currentModel = model;
 
             // partSys, line1 and desPath must be refreshed from the new model, or they would still
             // refer to the destroyed one.
@@ -305,12 +305,12 @@ public class CannonType : MonoBehaviour {
             print("version 2");
             curVersion = OverallTechCannon.instance.vhUpgr[typeVehicle].upgrade[1].lvl;
 
-            Destroy(currnetModel);
+            Destroy(currentModel);
             curVersion += 4;
             GameObject model = Instantiate(ChosePrefab(curVersion), rotator.position, rotator.rotation);
             model.transform.parent = rotator.transform;
             model.transform.localScale = new Vector3(1, 1, 1);
-            currnetModel = model;
+            currentModel = model;
 
             system = model.GetComponent<WeaponSystem>();
             partSys = system.fxAttack;
@@ -339,11 +339,11 @@ public class CannonType : MonoBehaviour {
             print("version 1");
             curVersion = OverallTechCannon.instance.vhUpgr[typeVehicle].upgrade[0].lvl;
 
-            Destroy(currnetModel);
+            Destroy(currentModel);
             GameObject model = Instantiate(ChosePrefab(curVersion), rotator.position, rotator.rotation);
             model.transform.parent = rotator.transform;
             model.transform.localScale = new Vector3(1, 1, 1);
-            currnetModel = model;
+            currentModel = model;
 
             system = model.GetComponent<WeaponSystem>();
             partSys = system.fxAttack;
@@ -357,13 +357,13 @@ public class CannonType : MonoBehaviour {
             print("version 2");
             curVersion = OverallTechCannon.instance.vhUpgr[typeVehicle].upgrade[1].lvl;
 
-            Destroy(currnetModel);
+            Destroy(currentModel);
             curVersion += 4;
             print(curVersion);
             GameObject model = Instantiate(ChosePrefab(curVersion), rotator.position, rotator.rotation);
             model.transform.parent = rotator.transform;
             model.transform.localScale = new Vector3(1, 1, 1);
-            currnetModel = model;
+            currentModel = model;
 
             system = model.GetComponent<WeaponSystem>();
             partSys = system.fxAttack;
@@ -405,7 +405,7 @@ public class CannonType : MonoBehaviour {
         hpScr.cannon = this;
         
     }
-    private void LoadSkil(bool a, bool b, bool c)
+    private void LoadSkill(bool a, bool b, bool c)
     {
         skill1 = a;
         skill2 = b;
@@ -439,7 +439,7 @@ public class CannonType : MonoBehaviour {
                 damExpl = tech.lvlUpgradeForMech[0].damExpl;
 
                 LoadHp(tech.veh01[lvl].maxHp, tech.veh01[lvl].maxShield, tech.veh01[lvl].restoreShield);
-                LoadSkil(tech.lvlUpgradeForMech[0].skill1,false,false);
+                LoadSkill(tech.lvlUpgradeForMech[0].skill1,false,false);
                 costCurTower = tech.veh01[lvl].cost;
                 break;
             case 1:
@@ -458,7 +458,7 @@ public class CannonType : MonoBehaviour {
                 dropDamage = tech.lvlUpgradeForMech[1].dropDamage;
                 damExpl = tech.lvlUpgradeForMech[1].damExpl;
                 LoadHp(tech.veh02[lvl].maxHp, tech.veh02[lvl].maxShield, tech.veh02[lvl].restoreShield);
-                LoadSkil(tech.lvlUpgradeForMech[1].skill1, tech.lvlUpgradeForMech[1].skill2, tech.lvlUpgradeForMech[1].skill3);
+                LoadSkill(tech.lvlUpgradeForMech[1].skill1, tech.lvlUpgradeForMech[1].skill2, tech.lvlUpgradeForMech[1].skill3);
                 costCurTower = tech.veh02[lvl].cost;
                 break;
             case 2:
@@ -477,7 +477,7 @@ public class CannonType : MonoBehaviour {
                 dropDamage = tech.lvlUpgradeForMech[2].dropDamage;
                 damExpl = tech.lvlUpgradeForMech[2].damExpl;
                 LoadHp(tech.veh03[lvl].maxHp, tech.veh03[lvl].maxShield, tech.veh03[lvl].restoreShield);
-                LoadSkil(tech.lvlUpgradeForMech[2].skill1, tech.lvlUpgradeForMech[2].skill2, false);
+                LoadSkill(tech.lvlUpgradeForMech[2].skill1, tech.lvlUpgradeForMech[2].skill2, false);
                 costCurTower = tech.veh03[lvl].cost;
                 break;
 			case 3:
@@ -493,7 +493,7 @@ public class CannonType : MonoBehaviour {
 
                 // Cases 3 and 5 read HP from the veh01 table at the same level.
                 LoadHp(tech.veh01[lvl].maxHp, tech.veh01[lvl].maxShield, tech.veh01[lvl].restoreShield);
-                LoadSkil(tech.lvlUpgradeForMech[3].skill1, false, false);
+                LoadSkill(tech.lvlUpgradeForMech[3].skill1, false, false);
                 addHp = tech.veh04[lvl].addHp;
                 addShield = tech.veh04[lvl].addShield;
                 quResHp = tech.veh04[lvl].quResHp;
@@ -515,7 +515,7 @@ public class CannonType : MonoBehaviour {
                 dropDamage = tech.lvlUpgradeForMech[4].dropDamage;
                 damExpl = tech.lvlUpgradeForMech[4].damExpl;
                 LoadHp(tech.veh05[lvl].maxHp, tech.veh05[lvl].maxShield, tech.veh05[lvl].restoreShield);
-                LoadSkil(tech.lvlUpgradeForMech[4].skill1, false, false);
+                LoadSkill(tech.lvlUpgradeForMech[4].skill1, false, false);
                 costCurTower = tech.veh05[lvl].cost;
                 break;
             case 5:
@@ -536,7 +536,7 @@ public class CannonType : MonoBehaviour {
                 damExpl = tech.lvlUpgradeForMech[5].damExpl;
 
                 LoadHp(tech.veh01[lvl].maxHp, tech.veh01[lvl].maxShield, tech.veh01[lvl].restoreShield);
-                LoadSkil(tech.lvlUpgradeForMech[5].skill1, false, false);
+                LoadSkill(tech.lvlUpgradeForMech[5].skill1, false, false);
                 costCurTower = tech.veh06[lvl].cost;
                 break;
 

@@ -50,7 +50,7 @@ public class Larva : EnemyScript {
     /// <summary>
     /// Every collider on mask must have TowersHp.
     /// </summary>
-    public void DamageArea_(float dam, float radiusDam, LayerMask mask, TypeDamage type)
+    public void DamageAreaTowers(float dam, float radiusDam, LayerMask mask, TypeDamage type)
     {
         Collider[] objs = Physics.OverlapSphere(transform.position, radiusDam, mask);
         for (int i = 0; i < objs.Length; i++)
@@ -67,7 +67,7 @@ public class Larva : EnemyScript {
         if (acidLarva)
         {
             AudioManager.instance.Play("ExplCreeps");
-            DamageArea_(curDam, radiusBlast, mask, typeDamage);
+            DamageAreaTowers(curDam, radiusBlast, mask, typeDamage);
         }
         
         base.Des();

@@ -199,7 +199,7 @@ public class Veh01 : CannonType
                 if (fr < -2f)
                 {
                     partSys[0].Stop(); countShell++; bullCount--;
-                    fr = fireRate; iRotatitng = false; pt = 0.52f;
+                    fr = fireRate; isRotating = false; pt = 0.52f;
                 }
             }
             // пулемёт

@@ -139,11 +139,11 @@ public class Veh02 : CannonType
         {
             print("version 1");
             lvl = OverallTechCannon.instance.vhUpgr[typeVehicle].upgrade[0].lvl;
-            Destroy(currnetModel);
+            Destroy(currentModel);
             GameObject syst = Instantiate(ChosePrefab(lvl), system.transform.position, system.transform.rotation);
             syst.transform.parent = rotator;
             syst.transform.localScale = new Vector3(1f, 1f, 1f);
-            currnetModel = syst;
+            currentModel = syst;
             system = syst.GetComponent<WeaponSystem>();
 
             partSys = system.fxAttack;
@@ -155,7 +155,7 @@ public class Veh02 : CannonType
 
             print("version 2");
             lvl = OverallTechCannon.instance.vhUpgr[typeVehicle].upgrade[1].lvl;
-            Destroy(currnetModel);
+            Destroy(currentModel);
             // Second-branch models follow the four first-branch models in ChosePrefab's index. For
             // example, upgrade[1] level 1 selects index 5.
             lvl += 4;
@@ -163,7 +163,7 @@ public class Veh02 : CannonType
             GameObject sys = Instantiate(ChosePrefab(lvl), system.transform.position, system.transform.rotation);
             sys.transform.parent = rotator;
             sys.transform.localScale = new Vector3(1f, 1f, 1f);
-            currnetModel = sys;
+            currentModel = sys;
             system = sys.GetComponent<WeaponSystem>();
 
             partSys = system.fxAttack;
