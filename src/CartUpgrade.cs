@@ -54,7 +54,7 @@ public class CartUpgrade : MonoBehaviour{
     public float day;
     public float month;
     public float year;
-    private float[] memoryDate = new float[5], timeDone_ = new float[5], timeLocal_ = new float[5];
+    private float[] memoryDate = new float[5], timeDone = new float[5], timeLocal = new float[5];
 
     [Space]public Upgrade upgrade;
     private int gemPrice;
@@ -74,7 +74,7 @@ public class CartUpgrade : MonoBehaviour{
         gem = transform.GetChild (3).GetChild (2).GetChild (2).gameObject;
         gemT = transform.GetChild (3).GetChild (2).GetChild (1).gameObject;
         // The gem finish starts hidden and the card shows spriteOpen until TxtMinus runs.
-        FinsishNow (false);
+        FinishNow (false);
 
         gemPriceTxt.text = gemPrice.ToString ();
 
@@ -101,7 +101,7 @@ public class CartUpgrade : MonoBehaviour{
     /// When act is true the gem price is shown with spriteClose. When act is false both gem objects
     /// are hidden and spriteOpen is shown.
     /// </summary>
-    private void FinsishNow(bool act){
+    private void FinishNow(bool act){
     	gem.SetActive (act);	gemT.SetActive (act);
         if (act) iconTech.sprite = spriteClose;
         else iconTech.sprite = spriteOpen;
@@ -284,8 +284,8 @@ public class CartUpgrade : MonoBehaviour{
 	}
 
 	/// <summary>
-	/// The splash screen covers the cart reload. The second wait delays RemoveCart_ until a second
-	/// after the splash closes.
+	/// The splash screen covers the cart reload. The second wait delays RemoveChosenCarts until a
+	/// second after the splash closes.
 	/// </summary>
 	IEnumerator Renew (){
 		GameMenu.instance.splashLoad.SetActive (true);
@@ -293,7 +293,7 @@ public class CartUpgrade : MonoBehaviour{
 		GameMenu.instance.LoadUpgradeCarts (numCart);
 		GameMenu.instance.splashLoad.SetActive (false);
 		yield return new WaitForSeconds (1);
-		GameMenu.instance.RemoveCart_();
+		GameMenu.instance.RemoveChosenCarts();
 	}
 
 	/// <summary>
@@ -434,7 +434,7 @@ public class CartUpgrade : MonoBehaviour{
         // is hidden and the cart list is reloaded.
         if (CheckUpgrade.instance.date [numCart].dateInSec <= 2) {
             CheckUpgrade.instance.UpgradeDone(numCart);//UPGRADE OFF
-            FinsishNow (false);
+            FinishNow (false);
             GameMenu.instance.LoadUpgradeCarts (numCart);
         }
 
@@ -455,49 +455,49 @@ public class CartUpgrade : MonoBehaviour{
 	/// raised to 15.
 	/// </summary>
 	void MemoryDate (float i, float h, float d, float m, float y){
-		timeDone_ [0] = i + minut;
-		timeDone_ [1] = h + hour;
-		timeDone_ [2] = d + day;
-		timeDone_ [3] = m + month;
-		timeDone_ [4] = y + year;
-		// Units are handled smallest first, so a carry raised into timeDone_ at step k is already
+		timeDone [0] = i + minut;
+		timeDone [1] = h + hour;
+		timeDone [2] = d + day;
+		timeDone [3] = m + month;
+		timeDone [4] = y + year;
+		// Units are handled smallest first, so a carry raised into timeDone at step k is already
 		// counted when step k+1 runs.
 		for (int k = 0; k < 5; k++) {
 			if (k == 0){
-				timeLocal_ [k] = timeDone_ [k] - 60;
-				if (timeLocal_ [k] > 0) {
-					timeDone_ [1]++;
-					memoryDate [k] = timeLocal_ [k];
-				}else memoryDate [k] = timeDone_ [k];
+				timeLocal [k] = timeDone [k] - 60;
+				if (timeLocal [k] > 0) {
+					timeDone [1]++;
+					memoryDate [k] = timeLocal [k];
+				}else memoryDate [k] = timeDone [k];
 			}
 			if (k == 1){
-				timeLocal_ [k] = timeDone_ [k] - 24;
-				if (timeLocal_ [k] > 0) {
-					timeDone_ [2]++;
-					memoryDate [k] = timeLocal_ [k];
-				}else memoryDate [k] = timeDone_ [k];
+				timeLocal [k] = timeDone [k] - 24;
+				if (timeLocal [k] > 0) {
+					timeDone [2]++;
+					memoryDate [k] = timeLocal [k];
+				}else memoryDate [k] = timeDone [k];
 			}
 			if (k == 2){
 				// The month length is picked from the month after the month carry has been added,
 				// not from the month the clock returned.
-				if (timeDone_ [3] == 4 || timeDone_ [3] == 6 || timeDone_ [3] == 9 || timeDone_ [3] == 11) {
-					timeLocal_ [k] = timeDone_ [k] - 30;
-				}else timeLocal_ [k] = timeDone_ [k] - 31;
+				if (timeDone [3] == 4 || timeDone [3] == 6 || timeDone [3] == 9 || timeDone [3] == 11) {
+					timeLocal [k] = timeDone [k] - 30;
+				}else timeLocal [k] = timeDone [k] - 31;
 
-				if (timeLocal_ [k] > 0) {
-					timeDone_ [3]++;
-					memoryDate [k] = timeLocal_ [k];
-				}else memoryDate [k] = timeDone_ [k];
+				if (timeLocal [k] > 0) {
+					timeDone [3]++;
+					memoryDate [k] = timeLocal [k];
+				}else memoryDate [k] = timeDone [k];
 			}
 			if (k == 3){
-				timeLocal_ [k] = timeDone_ [k] - 12;
-				if (timeLocal_ [k] > 0) {
-					timeDone_ [4]++;
-					memoryDate [k] = timeLocal_ [k];
-				}else memoryDate [k] = timeDone_ [k];
+				timeLocal [k] = timeDone [k] - 12;
+				if (timeLocal [k] > 0) {
+					timeDone [4]++;
+					memoryDate [k] = timeLocal [k];
+				}else memoryDate [k] = timeDone [k];
 			}
 			if (k == 4){
-				memoryDate [k] = timeDone_ [k];
+				memoryDate [k] = timeDone [k];
 			}
 		}
 		// memoryDate is the finish date in minute, hour, day, month, year order, stored under

@@ -23,7 +23,7 @@ public class GameMenu : MonoBehaviour
     public Color ch;
     public Color bl;
     public GameObject screenBlock;
-    private int memmoryBtnMenu = -1;
+    private int memoryBtnMenu = -1;
     private Scene currentScene;
     private bool btnMenu;
 
@@ -136,7 +136,7 @@ public class GameMenu : MonoBehaviour
     public Color grey;
     public Color red;
     public GameObject panelAsk;
-    private byte bb;
+    private byte pendingAsk;
     private bool pause;
     private bool wasBtn;
     public Text ask;
@@ -403,14 +403,14 @@ public class GameMenu : MonoBehaviour
         AudioManager.instance.Play("Click1");
         if (btn.name == "quit")
         {
-            // bb records which confirmation is pending: 1 means quit to menu, 2 means retry.
-            // BtnAsk(0) acts on it.
-            bb = 1;
+            // pendingAsk records which confirmation is pending: 1 means quit to menu, 2 means
+            // retry. BtnAsk(0) acts on it.
+            pendingAsk = 1;
             ask.text = "QUIT";
         }
         else if (btn.name == "retry")
         {
-            bb = 2;
+            pendingAsk = 2;
             ask.text = "RETRY";
         }
     }
@@ -426,8 +426,8 @@ public class GameMenu : MonoBehaviour
         {
             // When CallAds returns true, the ad flow takes over this quit or retry, and the code
             // here does nothing more.
-            if (SystemInLevel.instance.CallAds(2, bb)) return;
-            if (bb == 1)
+            if (SystemInLevel.instance.CallAds(2, pendingAsk)) return;
+            if (pendingAsk == 1)
             {
                 ToMenu();
             }
@@ -572,7 +572,7 @@ public class GameMenu : MonoBehaviour
 
         // Re-clicking the open panel, clicking during the 0.5 s switch, or clicking while a
         // sub-window holds blockMenu does nothing.
-        if (memmoryBtnMenu == NumBtn(btn) || btnMenu || blockMenu) return;
+        if (memoryBtnMenu == NumBtn(btn) || btnMenu || blockMenu) return;
         btnMenu = true;
         if (NumBtn(btn) != 1)
         {
@@ -594,7 +594,7 @@ public class GameMenu : MonoBehaviour
         }
 
         StartCoroutine(OpenPanel(NumBtn(btn)));
-        memmoryBtnMenu = NumBtn(btn);
+        memoryBtnMenu = NumBtn(btn);
 
         StartCoroutine(LinkToServer.instance.GetTime());
         if (PlayerPrefs.GetString("TutorialEnd") != "yes") {
@@ -735,7 +735,7 @@ public class GameMenu : MonoBehaviour
     /// Destroys only as many children as the chosen set has prefabs. It assumes the cards are still
     /// the first children of panelCart.
     /// </summary>
-    public void RemoveCart_()
+    public void RemoveChosenCarts()
     {
         int curIterat = 0;
         for (int k = 0; k < 4; k++)
@@ -827,7 +827,7 @@ public class GameMenu : MonoBehaviour
             }
             // Panel 1 and the no-panel state (-1) have nothing to slide back in, so only the
             // screen block is removed.
-            if (memmoryBtnMenu != -1 && memmoryBtnMenu != 1)
+            if (memoryBtnMenu != -1 && memoryBtnMenu != 1)
             {
                 StartCoroutine(MovingPanels(1));
             }
@@ -860,9 +860,9 @@ public class GameMenu : MonoBehaviour
         switch (num)
         {
             case 1:
-                // memmoryBtnMenu must be a valid panel index here. Callers check that it is
+                // memoryBtnMenu must be a valid panel index here. Callers check that it is
                 // neither -1 nor 1.
-                panelsRightMenu[memmoryBtnMenu].SetBool("move", true);
+                panelsRightMenu[memoryBtnMenu].SetBool("move", true);
                 break;
             case 2:
                 panelCoins.SetBool("move", true);
@@ -1313,10 +1313,10 @@ public class GameMenu : MonoBehaviour
                 }
         }
 
-        if (memmoryBtnMenu != -1 && memmoryBtnMenu != 1)
+        if (memoryBtnMenu != -1 && memoryBtnMenu != 1)
         {
-            print(memmoryBtnMenu + " memBTn");
-            panelsRightMenu[memmoryBtnMenu].SetBool("move", false);
+            print(memoryBtnMenu + " memBTn");
+            panelsRightMenu[memoryBtnMenu].SetBool("move", false);
         }
         if (btn == 0)
         {
@@ -1364,10 +1364,10 @@ public class GameMenu : MonoBehaviour
                 }
         }
 
-        if (memmoryBtnMenu != -1 && memmoryBtnMenu != 1)
+        if (memoryBtnMenu != -1 && memoryBtnMenu != 1)
         {
-            print(memmoryBtnMenu + " memBTn");
-            panelsRightMenu[memmoryBtnMenu].SetBool("move", false);
+            print(memoryBtnMenu + " memBTn");
+            panelsRightMenu[memoryBtnMenu].SetBool("move", false);
         }
         if (btn == 0)
         {
@@ -1501,11 +1501,11 @@ public class GameMenu : MonoBehaviour
         StartCoroutine(OpenBtn());
     }
     public void BuyBoost(string who){
-        int coxt = Cost(who);
+        int cost = Cost(who);
         // wasBtn blocks repeat purchases until OpenBtn clears it 1.5 seconds later.
-        if (coxt > gemsVal || wasBtn) return;
+        if (cost > gemsVal || wasBtn) return;
         wasBtn = true;
-        gemsVal -= coxt;
+        gemsVal -= cost;
         SaveCoinsGems();
         AudioManager.instance.Play("Coin");
         if (boost == 0)
@@ -1525,7 +1525,7 @@ public class GameMenu : MonoBehaviour
             curCountBoost += PlayerPrefs.GetInt("boostEnergy");
             PlayerPrefs.SetInt("boostEnergy", curCountBoost);
         }
-        CarnavalWheel();
+        CarnivalWheel();
         StartCoroutine(OpenBtn());
     }
     private IEnumerator OpenBtn() {
@@ -1559,7 +1559,7 @@ public class GameMenu : MonoBehaviour
             curCountBoost += PlayerPrefs.GetInt("boostEnergy");
             PlayerPrefs.SetInt("boostEnergy", curCountBoost);
         }
-        CarnavalWheel();
+        CarnivalWheel();
     }
     /// <summary>
     /// Maps a shop button id to its gem price and sets curCountBoost, boost and txtB as side
@@ -1608,7 +1608,7 @@ public class GameMenu : MonoBehaviour
         }
         return c;
     }
-    private void CarnavalWheel() {
+    private void CarnivalWheel() {
             txtBoost.text = txtB;
             if (boost == 0) {
                 spriteBoost.sprite = bHp;
@@ -1636,13 +1636,13 @@ public class GameMenu : MonoBehaviour
     }
     private void OnApplicationFocus(bool focusStatus)
     {
-        StartCoroutine(FC(focusStatus));
+        StartCoroutine(DeferredFocus(focusStatus));
     }
     /// <summary>
     /// The half-second delay lets the Start code set currentScene before focus events that arrive
     /// at launch are handled. The MainMenu scene never triggers the focus-timeout logic.
     /// </summary>
-    private IEnumerator FC(bool f) {
+    private IEnumerator DeferredFocus(bool f) {
         yield return new WaitForSeconds(0.5f);
         if (currentScene.name != "MainMenu") {
             ForFocus(f);

@@ -15,7 +15,7 @@ public class LoadAssetbunle : MonoBehaviour
 
     private Image fill;
     public Text t;
-    private byte b_;
+    private byte addedBundle;
 
     void Start()
     {
@@ -40,7 +40,7 @@ public class LoadAssetbunle : MonoBehaviour
     string lvl = "a";
     /// <summary>
     /// Only 2 and 3 change the url; any other value keeps the previous url and lvl. The value is
-    /// kept in b_ for the progress check in DownloadBundle.
+    /// kept in addedBundle for the progress check in DownloadBundle.
     /// </summary>
     public void AddBundles(byte b)
     {
@@ -55,7 +55,7 @@ public class LoadAssetbunle : MonoBehaviour
             lvl = b3;
         }
 
-        b_ = b;
+        addedBundle = b;
 
         Debug.Log("<color=yellow>Begin load add bundle!</color> " + lvl);
 
@@ -110,7 +110,7 @@ public class LoadAssetbunle : MonoBehaviour
             // Dividing by 0.9 makes the bar read full at 90% downloaded. For example, 0.45 raw
             // progress shows as 0.5.
             float progress = web.downloadProgress/0.9f;
-            if(b_ != 2 && b_ != 3)
+            if(addedBundle != 2 && addedBundle != 3)
             {
                 GameLoader.instance.Progress(progress);
             }
@@ -137,16 +137,16 @@ public class LoadAssetbunle : MonoBehaviour
         lvl.transform.rotation = q;
         lvl.transform.localScale = new Vector3(1, 1, 1);
         GameLoader.instance.loadScene = true;
-        StartCoroutine(False(bundle));
+        StartCoroutine(UnloadBundle(bundle));
 
     }
 
     public void Map(Transform pos)
     {
-        StartCoroutine(CreateMap_(pos));
+        StartCoroutine(CreateMapAsync(pos));
     }
 
-    IEnumerator CreateMap_(Transform pos)
+    IEnumerator CreateMapAsync(Transform pos)
     {
        AssetBundleCreateRequest bundle = AssetBundle.LoadFromFileAsync(GetBundle(true));
 
@@ -168,14 +168,14 @@ public class LoadAssetbunle : MonoBehaviour
         GameLoader.instance.loadScene = true;
         Debug.Log("<color=green>Was create ground!</color>");
 
-          StartCoroutine(False(bundleLoad));
+          StartCoroutine(UnloadBundle(bundleLoad));
     }
 
     /// <summary>
     /// Unload(false) frees the bundle but keeps the instantiated map. The short wait lets the
     /// bundle unload after the current frame.
     /// </summary>
-    IEnumerator False(AssetBundle b)
+    IEnumerator UnloadBundle(AssetBundle b)
     {
         yield return new WaitForSeconds(0.001f);
         b.Unload(false);

@@ -61,7 +61,7 @@ public class ShowAds : MonoBehaviour {
 		switch (result) {
 		case ShowResult.Finished:
 			Debug.Log ("The ad was successfully shown.");
-			Rew();
+			Reward();
 			break;
 		case ShowResult.Skipped:
 			Debug.Log ("The ad was skipped before reaching the end.");
@@ -76,7 +76,7 @@ public class ShowAds : MonoBehaviour {
 	/// Types: 0 gives 500 coins, 1 shortens research, 2 runs the last action and resets
 	/// "amountGame", 3 gives a random boost, 4 retries with energy.
 	/// </summary>
-	void Rew(){
+	void Reward(){
 		AudioListener.volume = 1;
 		if (typeReward == 0) {
 			GameMenu.instance.SaveCoinsGems (GameMenu.costGem);
