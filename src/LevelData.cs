@@ -64,7 +64,7 @@ public class LevelData : MonoBehaviour
     public GameObject techPanel;
     int choseVehicle;
     Scene currentScene;
-    ClickHex scrHex_;
+    ClickHex scrHex;
     private float[] rangeTower = new float[6];
     public Animator rangeImg;
     [HideInInspector]
@@ -122,7 +122,7 @@ public class LevelData : MonoBehaviour
 
         for(int i = 0; i < 6; i++)
         {
-            // Each upgrade button's icon is its first child. LoadInfoUpgrde toggles these images
+            // Each upgrade button's icon is its first child. LoadInfoUpgrade toggles these images
             // later.
             techBtn.imgIcon[i] = techBtn.btChoseUpgrade[i].transform.GetChild(0).GetComponent<Image>();
         }
@@ -376,7 +376,7 @@ public class LevelData : MonoBehaviour
         // starting placement.
         if (techBtn.btTechPush)
         {
-            LoadInfoUpgrde(num);
+            LoadInfoUpgrade(num);
             ChangeBtn(true);
             tut = true;
             if (PlayerPrefs.GetString("TutorialEnd") != "yes")
@@ -485,7 +485,7 @@ public class LevelData : MonoBehaviour
     public void HexData(int n, ClickHex h)
     {
         memoryNumHex = n;
-        scrHex_ = h;
+        scrHex = h;
     }
 
     void ShowRange(bool act)
@@ -604,7 +604,7 @@ public class LevelData : MonoBehaviour
         }
     }
 
-    void LoadInfoUpgrde(int num)
+    void LoadInfoUpgrade(int num)
     {
         choseVehicle = num;
         // All six slots are hidden first, and then only the ones allowed below are shown again.
@@ -858,7 +858,7 @@ public class LevelData : MonoBehaviour
         // Costs and panel icons are refreshed after every upgrade, so the next level's state is
         // shown.
         SystemInLevel.instance.LoadCostTech(choseVehicle, num);
-        LoadInfoUpgrde(choseVehicle);
+        LoadInfoUpgrade(choseVehicle);
         
         print("upgrade vehicle" + choseVehicle);
     }

@@ -314,7 +314,7 @@ public class ManagerTut : MonoBehaviour {
 			// starting coins.
 			PlayerPrefs.SetInt ("Tut", 25);
 			print (PlayerPrefs.GetInt ("Tut")+" tut step");
-			StartCoroutine (V ());
+			StartCoroutine (VictoryMessage ());
 			break;
 		case 26: 
 			tutText.text = "Good Commander! Let's do an improvement for the towers.";
@@ -335,12 +335,12 @@ public class ManagerTut : MonoBehaviour {
 		case 28: 
 			hands.hand [3].SetActive (false);
 			hands.parentBlock.transform.GetChild (2).gameObject.SetActive (false);
-			StartCoroutine (A ());
+			StartCoroutine (ArrowUpgrades ());
 			break; 
 		case 29: 
 			StartCoroutine (Sms ("Make an improvement in the MG turret."));
 			hands.hand [4].SetActive (false);
-			StartCoroutine (B ());
+			StartCoroutine (ArrowCart ());
 			hands.parentBlock.transform.GetChild (4).gameObject.SetActive (false);
 			pan3.vertical = pan1.vertical = false;
 			break; 
@@ -554,7 +554,7 @@ public class ManagerTut : MonoBehaviour {
 			LevelData.instance.CancelAct ();
 			// Starts the enemy wave coroutine directly, since there is no wave button press at
 			// this step.
-			StartCoroutine (StaffEnemy.instance.W ());
+			StartCoroutine (StaffEnemy.instance.PrepareNextWave ());
 			LevelData.instance.ClearColor ();
 			tutBlock.SetActive (false);
 			hands.parentBlock.transform.GetChild (5).gameObject.SetActive (true);
@@ -578,7 +578,7 @@ public class ManagerTut : MonoBehaviour {
 			StartCoroutine (Sms ("Start the battle!"));
 			LevelData.instance.CancelAct ();
 			LevelData.instance.ClearColor ();
-			StartCoroutine (StaffEnemy.instance.W ());
+			StartCoroutine (StaffEnemy.instance.PrepareNextWave ());
 			hands.parentBlock.transform.GetChild (4).gameObject.SetActive (true);
 			hands.parentBlock.transform.GetChild (0).gameObject.SetActive (false);
 			hands.hand [0].SetActive (false);
@@ -600,7 +600,7 @@ public class ManagerTut : MonoBehaviour {
 			panelTutSms.SetTrigger ("close");
 			LevelData.instance.CancelAct ();
 			LevelData.instance.ClearColor ();
-			StartCoroutine (StaffEnemy.instance.W ());
+			StartCoroutine (StaffEnemy.instance.PrepareNextWave ());
 
 			hands.parentBlock.transform.GetChild (0).gameObject.SetActive (false);
 			hands.parentBlock.transform.GetChild (4).gameObject.SetActive (true);
@@ -616,7 +616,7 @@ public class ManagerTut : MonoBehaviour {
 			PlayerPrefs.SetString ("TutorialEnd", "yes");
 			// Starter boosts granted when training ends.
 			PlayerPrefs.SetInt ("boostHp",10);PlayerPrefs.SetInt ("boostLaser",5);PlayerPrefs.SetInt ("boostEnergy",5);
-			StartCoroutine (D ());
+			StartCoroutine (TrainedMessage ());
 			break;
 		}
 	}
@@ -638,20 +638,20 @@ public class ManagerTut : MonoBehaviour {
 		}
 
 	}
-	IEnumerator B(){
+	IEnumerator ArrowCart(){
 		yield return new WaitForSeconds (1.0f);
 		hands.hand [5].SetActive (true);
 	}
-	IEnumerator A(){
+	IEnumerator ArrowUpgrades(){
 		yield return new WaitForSeconds (1.0f);
 		hands.hand [4].SetActive (true);
 	}
-	IEnumerator V(){
+	IEnumerator VictoryMessage(){
 		yield return new WaitForSeconds (1.5f);
 		panelTutSms.SetTrigger ("open");
 		tutText.text = "The more stars the more coins! The coins is needed to improve the towers.";
 	}
-	IEnumerator D(){
+	IEnumerator TrainedMessage(){
 		yield return new WaitForSeconds (1.5f);
 		panelTutSms.SetTrigger ("open");
 		tutText.text = "Congratulations Commander! You have been trained.";

@@ -27,7 +27,7 @@ public class PoolEnemies : MonoBehaviour {
 			spawn[i].numSpawn = i;
 		}
 		countObj = new int[spawn.Length];
-		ce.spawn = new Ce[spawn.Length];
+		ce.spawn = new SpawnPool[spawn.Length];
 
 		CreateObjects();
 	}

@@ -76,12 +76,12 @@ public class StaffEnemy : MonoBehaviour
             return;
 
         // Victory polling starts once the last wave is reached and maxEnemy has reached the wave
-        // total. begF keeps it from starting again on later frames. The A key starts it regardless
-        // of these conditions.
-        if (((numWave >= maxWave - 1 && maxEnemy >= allEnemyInWave && (!begF)) && SystemInLevel.instance.economy.live > 0) || Input.GetKeyDown(KeyCode.A))
+        // total. findStarted keeps it from starting again on later frames. The A key starts it
+        // regardless of these conditions.
+        if (((numWave >= maxWave - 1 && maxEnemy >= allEnemyInWave && (!findStarted)) && SystemInLevel.instance.economy.live > 0) || Input.GetKeyDown(KeyCode.A))
         {
                 StartCoroutine(FindEnemy());
-                begF = true;
+                findStarted = true;
         }
         if (maxEnemy >= allEnemyInWave && newWave && numWave + 1 < maxWave)
         {
@@ -89,15 +89,15 @@ public class StaffEnemy : MonoBehaviour
             // e.g. 5 with minusTimeSpawn 0.5 gives 4.5.
             newWave = false;
 			spawnTime -= minusTimeSpawn;
-			StartCoroutine(W());
+			StartCoroutine(PrepareNextWave());
             //Пропуск волн в ручную:
             if (PlayerPrefs.GetString("TutorialEnd") != "yes")
             {
                 if (ManagerTut.instance.tutStep == 49 || ManagerTut.instance.tutStep == 62 || ManagerTut.instance.tutStep == 65)
                 {
                     ManagerTut.instance.NextTut();
-                    // This stops every coroutine on this object, including the W just started, so
-                    // at these tutorial steps the wave does not advance on its own.
+                    // This stops every coroutine on this object, including the PrepareNextWave just
+                    // started, so at these tutorial steps the wave does not advance on its own.
                     this.StopAllCoroutines();
                     wave.imgFill.fillAmount = timeNextWave;
                 }
@@ -116,7 +116,7 @@ public class StaffEnemy : MonoBehaviour
             Pack();
         }
 	}
-	public IEnumerator W () {
+	public IEnumerator PrepareNextWave () {
 		// Waits 2 seconds before re-enabling the button and advancing numWave. Setting st to 0
 		// makes Pack fire on the first frame after newWave is set.
 		yield return stepFind;
@@ -166,7 +166,7 @@ public class StaffEnemy : MonoBehaviour
 
 		if (ct <= 0 || stop)
         {
-			btw = false;
+			confirmShown = false;
 			wave.panelWave.SetActive(false);
             wave.panelCancel.SetActive(false);
             // With tutorialBreak set, the countdown ending does not start the wave; only CallWave
@@ -217,8 +217,8 @@ public class StaffEnemy : MonoBehaviour
 	void CheckTurn()
     {
         int a = 0;
-        bool enamy = true;
-        while (enamy)
+        bool searching = true;
+        while (searching)
         {
             // Walks scrSpawn, raising costs until one spawner reaches costCall, then flags that
             // spawner and removes it from the list.
@@ -226,7 +226,7 @@ public class StaffEnemy : MonoBehaviour
             {
                 scrSpawn[a].currentCost = 0;
                 scrSpawn[a].canSpawn = true;
-                enamy = false;
+                searching = false;
                 print("spawn");
                 scrSpawn.Remove(scrSpawn[a]);
             }
@@ -237,7 +237,7 @@ public class StaffEnemy : MonoBehaviour
             a++;
             if (a >= scrSpawn.Count)
             {
-                enamy = false;
+                searching = false;
             }
 
         }
@@ -299,21 +299,21 @@ public class StaffEnemy : MonoBehaviour
     /// </summary>
     public void CallWave()
     {
-		// bWork blocks presses while the button is inactive. The first press opens the confirm
-		// panel and the second launches the wave.
-		if (bWork)
+		// btnBlocked stops presses while the button is inactive. The first press opens the
+		// confirm panel and the second launches the wave.
+		if (btnBlocked)
 			return;
-        if (!btw)
+        if (!confirmShown)
         {
             wave.panelWave.SetActive(true);
             wave.panelCancel.SetActive(true);
-            btw = true;
+            confirmShown = true;
             AudioManager.instance.Play("Click");
         }
         else
         {
             stop = true;
-            btw = false;
+            confirmShown = false;
             wave.panelWave.SetActive(false);
             wave.panelCancel.SetActive(false);
             newWave = true;
@@ -361,15 +361,15 @@ public class StaffEnemy : MonoBehaviour
 	{
 		if(b)
 		{
-			// Image clamps fillAmount to 0..1, so timeNextWave shows a full bar. bWork false lets
-			// CallWave respond.
+			// Image clamps fillAmount to 0..1, so timeNextWave shows a full bar. btnBlocked false
+			// lets CallWave respond.
 			wave.imgFill.fillAmount = timeNextWave;
-			bWork = false;
+			btnBlocked = false;
 		}
 		else
 		{
 			wave.imgFill.fillAmount = 0;
-			bWork = true;
+			btnBlocked = true;
 		}
 		wave.waveT.text = "WAVE " + (numWave + 1) + "/" + maxWave;
 	}
@@ -378,7 +378,7 @@ public class StaffEnemy : MonoBehaviour
     /// </summary>
     public void CancelWave()
     {
-        btw = false;
+        confirmShown = false;
         wave.panelWave.SetActive(false);
         wave.panelCancel.SetActive(false);
         AudioManager.instance.Play("Click2");
@@ -423,7 +423,7 @@ public class StaffEnemy : MonoBehaviour
     /// </summary>
     public Animator animFinalWave;
 
-    private bool begF;
+    private bool findStarted;
 
     /// <summary>
     /// Анимация после создания всех противников
@@ -470,10 +470,10 @@ public class StaffEnemy : MonoBehaviour
 	/// =false if xML music created the level
 	/// </summary>
     public bool test;
-	private bool btw;
+	private bool confirmShown;
 	public float[] time;
 	private WaitForSeconds stepFind = new WaitForSeconds(2);
-	bool bWork;
+	bool btnBlocked;
 	private int allEnemyInWave;
 	/// <summary>
 	/// Limit for enemies in current wave

@@ -131,12 +131,12 @@ public struct Pack
 [Serializable]
 public struct CountEnemy
 {
-    public Ce[] spawn;
+    public SpawnPool[] spawn;
 
 
 }
 [Serializable]
-public struct Ce
+public struct SpawnPool
 {
     public EnemyScript[] count;
     public bool[] can;
