@@ -7,7 +7,7 @@ using UnityEngine;
 public class Bane : EnemyScript
 {
     public float speedRot = 40f;
-    UnityEngine.Transform body;
+    Transform body;
     float at = 1.2f;
 
     protected override void Start()

@@ -145,7 +145,7 @@ public class ClickHex : MonoBehaviour
             // Camera shake plays only when sh is 0.
             if (GameMenu.instance.sh == 0)
             {
-                EZCameraShake.CameraShaker.Instance.ShakeOnce(4f, 7f, .1f, .5f);
+                CameraShaker.Instance.ShakeOnce(4f, 7f, .1f, .5f);
             }
         }
 

@@ -101,7 +101,7 @@ public class GameMenu : MonoBehaviour
     private Vector2 contentPos;
     private byte numChosenUpgr;
     public GameObject panelRateUs;
-    private UnityEngine.UI.Image[] starRateUs = new UnityEngine.UI.Image[5];
+    private Image[] starRateUs = new Image[5];
 
     private int rate;
 

@@ -103,7 +103,7 @@ public class LoadAssetbunle : MonoBehaviour
     {
         GameLoader.instance.Progress(0);
         GameLoader.instance.ScreenForLoad(true);
-        using UnityEngine.Networking.UnityWebRequest web = UnityEngine.Networking.UnityWebRequest.Get(url);
+        using UnityWebRequest web = UnityWebRequest.Get(url);
         web.Send();
         while (!web.isDone)
         {

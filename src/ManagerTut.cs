@@ -25,7 +25,7 @@ public class ManagerTut : MonoBehaviour {
 	public Animator panelTutSms;
 	public int tutStep;
 	Text tutText;
-	public ManagerTut.Hand hands;
+	public Hand hands;
 	public GameObject nextBtn, pause;
 	public ScrollRect pan1, pan3, map;
 	public GameObject blueTriangle, tutBlock;
