@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-/// <summary>J1 launch routing and J2 the menu's first start.</summary>
+/// <summary>Launch routing and the menu's first start.</summary>
 public class StartTests
 {
     [Fact]

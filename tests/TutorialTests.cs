@@ -5,7 +5,7 @@ using UnityEngine;
 using UnityEngine.StandIn;
 using Xunit;
 
-/// <summary>J32: the tutorial, played by the README's input, and its checkpoints after a restart.</summary>
+/// <summary>The tutorial, played by the README's input, and its checkpoints after a restart.</summary>
 public class TutorialTests : IDisposable
 {
     readonly StudioServer server = new StudioServer(StudioServer.FreePort());
