@@ -116,7 +116,7 @@ public class AddCannon : MonoBehaviour
         foreach (var item in objCollider)
         {
            print("flame");
-            if (item != null || item)
+            if (item)
             {
                 print("flame01");
                 EnemyScript e = item.GetComponent<EnemyScript>();

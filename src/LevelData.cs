@@ -794,10 +794,10 @@ public class LevelData : MonoBehaviour
                     // then it is restored. This method therefore leaves the stored level
                     // unchanged.
                     OverallTechCannon.instance.vhUpgr[choseVehicle].upgrade[0].lvl ++;
-                    CannonType[] canno = FindObjectsOfType<CannonType>();
-                    for (int i = 0; i < canno.Length; i++)
+                    CannonType[] weapon1Cannons = FindObjectsOfType<CannonType>();
+                    for (int i = 0; i < weapon1Cannons.Length; i++)
                     {
-                        canno[i].LoadSystem(choseVehicle);
+                        weapon1Cannons[i].LoadSystem(choseVehicle);
                     }
                     SystemInLevel.instance.ShowLastCostMech(); 
 
@@ -814,10 +814,10 @@ public class LevelData : MonoBehaviour
                     return;
 
                     OverallTechCannon.instance.vhUpgr[choseVehicle].upgrade[1].lvl ++;
-                    CannonType[] cannon_ = FindObjectsOfType<CannonType>();
-                    for (int i = 0; i < cannon_.Length; i++)
+                    CannonType[] weapon2Cannons = FindObjectsOfType<CannonType>();
+                    for (int i = 0; i < weapon2Cannons.Length; i++)
                     {
-                        cannon_[i].LoadSystem(choseVehicle);
+                        weapon2Cannons[i].LoadSystem(choseVehicle);
                     }
                     SystemInLevel.instance.ShowLastCostMech(); 
                     

@@ -6,17 +6,17 @@ public class Veh06 : CannonType
     /// <summary>
     /// Stun lengths of 2, 3 and 4 s, picked once at Start from lvlStop.
     /// </summary>
-    WaitForSeconds sp = new WaitForSeconds(2);
-    WaitForSeconds sp1 = new WaitForSeconds(3);
-    WaitForSeconds sp2 = new WaitForSeconds(4);
+    WaitForSeconds stun = new WaitForSeconds(2);
+    WaitForSeconds stun3 = new WaitForSeconds(3);
+    WaitForSeconds stun4 = new WaitForSeconds(4);
     protected override void Start()
     {
         base.Start();
 
         if (OverallTechCannon.instance.lvlUpgradeForMech[5].lvlStop == 1)
-            sp = sp1;
+            stun = stun3;
         if (OverallTechCannon.instance.lvlUpgradeForMech[5].lvlStop == 2)
-            sp = sp2;
+            stun = stun4;
 
         camouflage = true;
     }
@@ -44,7 +44,7 @@ public class Veh06 : CannonType
             foreach (Collider c in col)
             {
                 EnemyScript scr = c.GetComponent<EnemyScript>();
-                scr.Stop(sp);
+                scr.Stop(stun);
                 scr.Damage(damage, typeDamage, true, this);
             }
         }
@@ -57,7 +57,7 @@ public class Veh06 : CannonType
             {
                 EnemyScript scr = c.GetComponent<EnemyScript>();
                 // The second branch only blocks firing and deals no damage.
-                scr.BlockFire(sp);
+                scr.BlockFire(stun);
             }
         }
         countShell++;
