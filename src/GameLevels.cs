@@ -72,8 +72,7 @@ public class GameLevels : MonoBehaviour
     private byte NumBtn(Animator btn)
     {
         byte numBtn = 0;
-        string nameBtn = btn.name;
-        switch (nameBtn)
+        switch (btn.name)
         {
             case "0":
                 numBtn = 0;
